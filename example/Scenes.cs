@@ -1,0 +1,60 @@
+// The scenes, built in code as the scene files would hold them (see the design's Scenes section).
+// A build index with no builder loads an empty scene.
+using UnityEngine;
+using UnityEngine.UI;
+using static Kit;
+
+public static partial class Scenes
+{
+    public static void Build(int buildIndex)
+    {
+        switch (buildIndex)
+        {
+            case 0: MainMenu(); break;
+            case 6: Ranking(true); break;
+            case 16: Ranking(false); break;
+        }
+    }
+
+    /// <summary>A GameManager on its own object, for the scenes that only change levels and quit.</summary>
+    static GameManager SimpleGameManager(bool isMainMenu = false)
+    {
+        return Add<GameManager>(Obj("GameManager"), "_isSimple", true, "_isMainMenu", isMainMenu);
+    }
+
+    static void MainMenu()
+    {
+        var events = EventSystem();
+        var gameManager = SimpleGameManager(true);
+        var menu = gameManager.gameObject.AddComponent<MainMenu>();
+        var canvas = Obj("Canvas");
+        string[] names = { "Quit", "Play", "Settings" };
+        var buttons = new Button[names.Length];
+        for (int i = 0; i < names.Length; i++)
+        {
+            int id = i;
+            buttons[i] = Button(names[i], canvas, () => menu.PressButton(id));
+            Hover(buttons[i], () => menu.MouseHoverOver(id), menu.MouseHoverExit);
+        }
+        Wire(menu, "_buttons", buttons);
+        Wire(menu, "_eventSystem", events);
+        Wire(menu, "_startId", 3);
+        Wire(menu, "_settingsId", 1);
+    }
+
+    /// <summary>6, the ranking between rounds, with Next; or 16, the end, with Menu only.</summary>
+    static void Ranking(bool withNext)
+    {
+        EventSystem();
+        var gameManager = SimpleGameManager();
+        var canvas = Obj("Canvas");
+        var ranking = Add<RoundManager>(Obj("RoundManager"),
+            "_first", Image("First", canvas), "_second", Image("Second", canvas),
+            "_third", Image("Third", canvas), "_forth", Image("Fourth", canvas),
+            "_firstScore", Text("First Score", canvas), "_secondScore", Text("Second Score", canvas),
+            "_thirdScore", Text("Third Score", canvas), "_forthScore", Text("Fourth Score", canvas),
+            "_Images", Sprites("Player 1", "Player 2", "Player 3", "Player 4"));
+        if (withNext) Button("Next", canvas, () => gameManager.ChangeLevel(2));
+        Button("Menu", canvas, ranking.ResetRanking, () => gameManager.ChangeLevel(0));
+    }
+}
