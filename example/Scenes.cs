@@ -11,6 +11,7 @@ public static partial class Scenes
         switch (buildIndex)
         {
             case 0: MainMenu(); break;
+            case 5: ControlsScreen(); break;
             case 6: Ranking(true); break;
             case 16: Ranking(false); break;
         }
@@ -56,5 +57,29 @@ public static partial class Scenes
             "_Images", Sprites("Player 1", "Player 2", "Player 3", "Player 4"));
         if (withNext) Button("Next", canvas, () => gameManager.ChangeLevel(2));
         Button("Menu", canvas, ranking.ResetRanking, () => gameManager.ChangeLevel(0));
+    }
+
+    /// <summary>5, the controls screen: a key per ButtonUnique value in a grid of seven columns under an orthographic camera.</summary>
+    static void ControlsScreen()
+    {
+        var gameManager = SimpleGameManager();
+        var camera = Obj("Main Camera", null, new Vector3(0, 0, -10));
+        camera.tag = "MainCamera";
+        Add<Camera>(camera, "orthographic", true, "orthographicSize", 5f);
+        Add<ControlsScreen>(Obj("Controls Screen"), "_gameManager", gameManager,
+            "_textButton", TextMesh("Button", null), "_textAction", TextMesh("Action", null), "_textPrice", TextMesh("Price", null));
+        foreach (ButtonIdentifier.ButtonUnique unique in System.Enum.GetValues(typeof(ButtonIdentifier.ButtonUnique)))
+        {
+            int k = (int)unique;
+            var key = Obj(unique.ToString(), null, new Vector3(-6 + 2 * (k % 7), 2 - 2 * (k / 7), 0));
+            var type = unique <= ButtonIdentifier.ButtonUnique.RightArrow ? ButtonIdentifier.ButtonType.Key
+                : unique <= ButtonIdentifier.ButtonUnique.Start ? ButtonIdentifier.ButtonType.GpButton
+                : unique <= ButtonIdentifier.ButtonUnique.RightJoystick ? ButtonIdentifier.ButtonType.Joystick
+                : unique <= ButtonIdentifier.ButtonUnique.RightBack ? ButtonIdentifier.ButtonType.BackButton
+                : ButtonIdentifier.ButtonType.MouseButton;
+            Add<ButtonIdentifier>(key, "_thisButtonUnique", unique, "_thisButtonType", type);
+            Add<BoxCollider>(key, "size", Vector3.one);
+            if (type == ButtonIdentifier.ButtonType.Joystick) Add<Animation>(key);
+        }
     }
 }

@@ -150,7 +150,7 @@ public class ButtonIdentifier : MonoBehaviour
             if (_elapsedTime > _movementDuration)
             {
                 _canMove = true;
-                _isMovingDown = false;
+                _isMovingIn = false;
                 _elapsedTime = 0;
             }
 
@@ -165,7 +165,7 @@ public class ButtonIdentifier : MonoBehaviour
             if (_elapsedTime > _movementDuration)
             {
                 _canMove = true;
-                _isMovingUp = false;
+                _isMovingOut = false;
                 _elapsedTime = 0;
             }
 
@@ -221,17 +221,13 @@ public class ButtonIdentifier : MonoBehaviour
         _movementDuration = duration;
     }
 
-    /// <summary>
-    /// This sets the same flags as MoveDown, so Update runs the downward branch, not the
-    /// _isMovingIn one.
-    /// </summary>
     public void MoveIn(float duration)
     {
         if (_canMove == true)
         {
             _startPosDown = gameObject.transform.position;
-            _isMovingDown = true;
-            _isMovingUp = false;
+            _isMovingIn = true;
+            _isMovingOut = false;
             _movementDuration = duration;
         }
     }
@@ -239,8 +235,8 @@ public class ButtonIdentifier : MonoBehaviour
     {
 
         _startPosUp = gameObject.transform.position;
-        _isMovingUp = true;
-        _isMovingDown = false;
+        _isMovingOut = true;
+        _isMovingIn = false;
         _movementDuration = duration;
     }
 
