@@ -32,7 +32,7 @@ public static class Kit
         return c;
     }
 
-    /// <summary>Sets a field or property by name, as a scene sets a serialized field.</summary>
+    /// <summary>Sets a serialized field (public or [SerializeField]) or a property by name, as a scene does.</summary>
     public static void Wire(object target, string member, object value)
     {
         const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
@@ -41,6 +41,8 @@ public static class Kit
             var f = t.GetField(member, flags | BindingFlags.DeclaredOnly);
             if (f != null)
             {
+                if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null && t.Assembly != typeof(Engine).Assembly)
+                    throw new ArgumentException(t.Name + "." + member + " is not serialized, so no scene can set it");
                 f.SetValue(target, value);
                 return;
             }

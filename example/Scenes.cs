@@ -1,5 +1,6 @@
 // The scenes, built in code as the scene files would hold them (see the design's Scenes section).
 // A build index with no builder loads an empty scene.
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using static Kit;
@@ -11,6 +12,10 @@ public static partial class Scenes
         switch (buildIndex)
         {
             case 0: MainMenu(); break;
+            case 1: Settings(); break;
+            case 2: LevelSelect(); break;
+            case 3: GameCustomization(); break;
+            case 4: CharacterCustomization(); break;
             case 5: ControlsScreen(); break;
             case 6: Ranking(true); break;
             case 16: Ranking(false); break;

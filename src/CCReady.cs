@@ -6,6 +6,7 @@ using UnityEngine;
 /// </summary>
 public class CCReady : MonoBehaviour 
 {
+	[SerializeField]
 	private Animator _characterAnimator;
 
     private bool _isReady;
@@ -26,8 +27,6 @@ public class CCReady : MonoBehaviour
         if (_isReady == true && _isAnimating == false)
         {
             _isAnimating = true;
-            // _characterAnimator is never assigned in this class, so something has to set it
-            // before the first toggle.
             _characterAnimator.StartPlayback();
         }
 

@@ -190,7 +190,7 @@ public class SettingsMenu : MonoBehaviour {
             }
             if (horizontal < -0.1f) {
                 if (_loc < 4) {
-                    MoveControls(false);
+                    MoveControls(true);
                 }
                 else if (_loc < 6) {
                     int _volumeLoc = _loc - 4;
