@@ -18,6 +18,7 @@ public static partial class Scenes
             case 4: CharacterCustomization(); break;
             case 5: ControlsScreen(); break;
             case 6: Ranking(true); break;
+            case 7: case 8: case 9: case 10: case 11: case 12: case 13: case 14: case 15: Round(); break;
             case 16: Ranking(false); break;
         }
     }

@@ -729,7 +729,7 @@ public class Player : MonoBehaviour
     {
         // Throws within _timeBetweenThrows of the last one are ignored. The timer is only reset
         // when a projectile actually spawns.
-        if (_timeSinceLastThrow > _timeBetweenThrows)
+        if (_timeSinceLastThrow >= _timeBetweenThrows)
         {
 
 			Vector3 throwDir = Vector3.zero;
@@ -839,9 +839,8 @@ public class Player : MonoBehaviour
 				if (_isOverpoweredItemsGame && _itemCount > _itemCountArr[0])
 				{
 					foundItemType = true;
-					// The exclusive upper bound keeps the pick between 1 and one less than the
-					// count of the non-zero-index items.
-					int chooseRandom = UnityEngine.Random.Range(1, _itemCount - _itemCountArr[0]);
+					// The pick lies between 1 and the count of the non-zero-index items, both included.
+					int chooseRandom = UnityEngine.Random.Range(1, _itemCount - _itemCountArr[0] + 1);
 
 					bool done = false;
 					int currentCheck = 1;
@@ -936,9 +935,8 @@ public class Player : MonoBehaviour
         bool isDone = false;
         int currentCheck = 0;
         int currentCount = 0;
-        // Random.Range with int bounds excludes the upper bound, so the pick lies in 1 ..
-        // _itemCount - 1, and when _itemCount is 1 the pick is 1.
-        int randomVal = UnityEngine.Random.Range(1, _itemCount);
+        // The pick lies in 1 .. _itemCount, both included.
+        int randomVal = UnityEngine.Random.Range(1, _itemCount + 1);
 
         // This walks the cumulative counts until they reach the pick, so a type is chosen in
         // proportion to how many of it the player holds. Callers need _itemCount > 0 and the array
@@ -1064,7 +1062,7 @@ public class Player : MonoBehaviour
             for (int i = 0; i < numItemsToSpill; i++)
             {
                 // Get a random number numbeer from 1 to _itemCount + _valueItemCount
-                int randomNum = UnityEngine.Random.Range(1, _itemCount + _valuableItemCount);
+                int randomNum = UnityEngine.Random.Range(1, _itemCount + _valuableItemCount + 1);
 
                 ItemTypesEnum itemTypeToDrop;
                 ValuableTypesEnum valuableItemTypeToDrop = ValuableTypesEnum.None;

@@ -1,4 +1,5 @@
 // Test helpers: load a scene as the example builds it, and drive it as a player would.
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -7,10 +8,15 @@ using Xunit;
 public static class Drive
 {
     /// <summary>Forgets everything, sets the prefs, then loads the scene and runs its first frame.</summary>
-    public static void Load(int scene, params (string key, int value)[] prefs)
+    public static void Load(int scene, params (string key, object value)[] prefs)
     {
         Host.Start(-1);
-        foreach (var (key, value) in prefs) PlayerPrefs.SetInt(key, value);
+        Random.InitState(7);
+        foreach (var (key, value) in prefs)
+        {
+            if (value is float f) PlayerPrefs.SetFloat(key, f);
+            else PlayerPrefs.SetInt(key, (int)value);
+        }
         Engine.LoadScene(scene);
         Engine.Step(0f);
     }
@@ -25,4 +31,12 @@ public static class Drive
     }
 
     public static T Find<T>(string name) where T : class => GameObject.Find(name).GetComponent<T>();
+
+    /// <summary>A private field of a script, read as a test looks inside.</summary>
+    public static T Field<T>(object target, string name) =>
+        (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
+
+    /// <summary>A private method of a script, called as a test looks inside.</summary>
+    public static object Call(object target, string name, params object[] args) =>
+        target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
 }

@@ -207,6 +207,7 @@ namespace UnityEngine
             _parent?._children.Remove(this);
             _parent = value;
             _parent?._children.Add(this);
+            Engine.HierarchyChanged();
         }
 
         public int childCount => _children.Count;
