@@ -56,7 +56,6 @@ namespace UnityEngine
     public class GameObject : Object
     {
         internal readonly List<Component> Components = new List<Component>();
-        [NonSerialized] internal bool _awoken;
         bool _activeSelf = true;
 
         public GameObject() : this("New Game Object") { }
@@ -120,7 +119,7 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(type, true);
             c._gameObject = this;
             Components.Add(c);
-            if (c is Behaviour b && _awoken && activeInHierarchy) Engine.Awake(b);
+            if (c is Behaviour b && activeInHierarchy) Engine.Awake(b);
             return c;
         }
 
