@@ -28,8 +28,7 @@ public class ControlsScreenTests
         Assert.Equal("", Shown("Price"));
         Assert.Equal(2f, KeyPosition("W").y, 3);
 
-        Input.SetAxis("Menu_Select", 1);
-        Engine.Run(0.1f);
+        Drive.Select();
         Assert.Equal(1, Engine.CurrentScene);
     }
 

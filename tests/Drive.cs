@@ -30,6 +30,13 @@ public static class Drive
         Engine.Run(0.4f);
     }
 
+    /// <summary>Holds select for a tenth of a second.</summary>
+    public static void Select()
+    {
+        Input.SetAxis("Menu_Select", 1);
+        Engine.Run(0.1f);
+    }
+
     public static T Find<T>(string name) where T : class => GameObject.Find(name).GetComponent<T>();
 
     /// <summary>A private field of a script, read as a test looks inside.</summary>

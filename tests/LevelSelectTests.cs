@@ -57,8 +57,7 @@ public class LoadingScreenTests
         Assert.NotNull(GameObject.Find("Start"));
         Assert.Equal(2, Engine.CurrentScene);
 
-        Input.SetAxis("Menu_Select", 1);
-        Engine.Run(0.1f);
+        Drive.Select();
         Assert.InRange(Engine.CurrentScene, 10, 12);
     }
 

@@ -15,8 +15,7 @@ public class MainMenuTests
 
         Drive.Press("Menu_Ver", -1);
         Drive.Press("Menu_Ver", -1);
-        Input.SetAxis("Menu_Select", 1);
-        Engine.Run(0.1f);
+        Drive.Select();
 
         Assert.Equal(3, Engine.CurrentScene);
     }
@@ -27,8 +26,7 @@ public class MainMenuTests
         Drive.Load(0);
         Drive.Press("Menu_Key_Ver", -1);
         Drive.Press("Menu_DPad_Hor", 1);
-        Input.SetAxis("Menu_Select", 1);
-        Engine.Run(0.1f);
+        Drive.Select();
 
         Assert.True(Application.HasQuit);
     }
@@ -38,8 +36,7 @@ public class MainMenuTests
     {
         Drive.Load(0);
         for (int i = 0; i < 5; i++) Drive.Press("Menu_Ver", -1);
-        Input.SetAxis("Menu_Select", 1);
-        Engine.Run(0.1f);
+        Drive.Select();
 
         Assert.Equal(1, Engine.CurrentScene);
     }
@@ -50,8 +47,7 @@ public class MainMenuTests
         Drive.Load(0);
         Host.Hover("Settings");
         Host.Hover("Play");
-        Input.SetAxis("Menu_Select", 1);
-        Engine.Run(0.1f);
+        Drive.Select();
 
         Assert.Equal(3, Engine.CurrentScene);
     }

@@ -45,8 +45,7 @@ public class GameManagerRuleTests
         Start(("RoundLength", 30), ("Rounds", 2), ("RoundNumber", 1));
         Engine.Run(30.1f);
         Assert.Equal("Nobody", Drive.Find<Image>("Winner").sprite.name);
-        Input.SetAxis("Menu_Select", 1);
-        Engine.Step(1f / 60f);
+        Drive.Select();
         Assert.Equal(16, Engine.CurrentScene);
     }
 
@@ -126,7 +125,7 @@ public class GameManagerRuleTests
             case 0:
                 int zone = Drive.Field<int>(gameManager, "_activeZone");
                 Assert.Equal("Sales Zone " + zone, Drive.Find<Image>("Event Popup").sprite.name);
-                Assert.True(GameObject.Find("Zone " + zone) && GameObject.Find("Confetti " + zone) && GameObject.Find("Sale Spawner " + zone));
+                Assert.All(new[] { "Zone ", "Confetti ", "Sale Spawner " }, n => Assert.NotNull(GameObject.Find(n + zone)));
                 break;
             case 1:
                 Assert.True(camera.GetComponent<Fisheye>().enabled && camera.GetComponent<Blur>().enabled);

@@ -44,8 +44,7 @@ public class RoundTests
         Engine.Run(15f);
         Assert.Equal("Player 2", Drive.Find<Image>("Winner").sprite.name);
         Assert.Equal(0f, Time.timeScale);
-        Input.SetAxis("Menu_Select", 1);
-        Engine.Step(1f / 60f);
+        Drive.Select();
         Assert.Equal(6, Engine.CurrentScene);
         Assert.Equal(new[] { 0, 5, 1 }, new[] { "ScorePlayer1", "ScorePlayer2", "RoundNumber" }.Select(k => PlayerPrefs.GetInt(k)));
     }
@@ -219,7 +218,7 @@ public class RoundTests
         Assert.Equal(7 * 0.707f, camera.orthographicSize, 2);
         Vector3 focus = GameObject.Find("Camera Rig").transform.position + camera.transform.forward * 7 * 0.707f * 5;
         Assert.Equal(new Vector3(0, 0, -5), focus);
-        Assert.Equal(90f, GameObject.Find("Fan").transform.eulerAngles.y, 0);
+        Assert.Equal(90f, GameObject.Find("Fan").transform.localEulerAngles.y, 0);
     }
 
     [Fact]

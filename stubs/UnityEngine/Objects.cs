@@ -27,12 +27,9 @@ namespace UnityEngine
         }
 
         public static bool operator !=(Object a, Object b) => !(a == b);
-        public static implicit operator bool(Object o) => o != null;
         public override bool Equals(object o) => ReferenceEquals(this, o);
         public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
         public override string ToString() => name;
-
-        public static T Instantiate<T>(T original) where T : Object => Engine.Clone(original, null, null);
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             Engine.Clone(original, position, rotation);
@@ -57,8 +54,6 @@ namespace UnityEngine
     {
         internal readonly List<Component> Components = new List<Component>();
         bool _activeSelf = true;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name)
         {
@@ -96,8 +91,6 @@ namespace UnityEngine
         }
 
         public T[] GetComponents<T>() where T : class => Components.OfType<T>().ToArray();
-
-        public Component GetComponent(Type type) => Components.FirstOrDefault(type.IsInstanceOfType);
 
         public T GetComponentInChildren<T>() where T : class
         {
@@ -138,7 +131,6 @@ namespace UnityEngine
         public GameObject gameObject => _gameObject;
         public Transform transform => _gameObject.transform;
         public override string name { get => _gameObject.name; set => _gameObject.name = value; }
-        public string tag { get => _gameObject.tag; set => _gameObject.tag = value; }
         public bool CompareTag(string t) => _gameObject.tag == t;
         public T GetComponent<T>() where T : class => _gameObject.GetComponent<T>();
         public T GetComponentInChildren<T>() where T : class => _gameObject.GetComponentInChildren<T>();
@@ -164,8 +156,6 @@ namespace UnityEngine
     }
 
     public class Coroutine { }
-
-    public class YieldInstruction { }
 
     public enum Space { World, Self }
 
@@ -209,9 +199,6 @@ namespace UnityEngine
             Engine.HierarchyChanged();
         }
 
-        public int childCount => _children.Count;
-        public Transform GetChild(int index) => _children[index];
-
         public Vector3 position
         {
             get => _parent is null ? localPosition : _parent.TransformPoint(localPosition);
@@ -225,12 +212,6 @@ namespace UnityEngine
         }
 
         public Vector3 lossyScale => _parent is null ? localScale : Vector3.Scale(_parent.lossyScale, localScale);
-
-        public Vector3 eulerAngles
-        {
-            get => rotation.eulerAngles;
-            set => rotation = Quaternion.Euler(value);
-        }
 
         public Vector3 localEulerAngles
         {
@@ -279,8 +260,6 @@ namespace UnityEngine
             position += relativeTo == Space.World ? translation : rotation * translation;
         }
 
-        public void Translate(Vector3 translation) => Translate(translation, Space.Self);
-
         public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
 
         public void LookAt(Vector3 worldPosition)
@@ -289,11 +268,7 @@ namespace UnityEngine
             if (dir.sqrMagnitude > 1e-10f) rotation = Quaternion.LookRotation(dir);
         }
 
-        public void LookAt(Transform target) => LookAt(target.position);
-
         /// <summary>A direct child by name, inactive ones too.</summary>
         public Transform FindChild(string childName) => _children.FirstOrDefault(c => c.gameObject.name == childName);
-
-        public Transform Find(string childName) => FindChild(childName);
     }
 }

@@ -23,9 +23,7 @@ namespace UnityEngine
     {
         public Vector3 point;
         public Vector3 normal;
-        public float distance;
         public Collider collider;
-        public Transform transform => collider.transform;
     }
 
     public class Collision
@@ -141,7 +139,7 @@ namespace UnityEngine
     {
         public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
 
-        public const int AllLayers = ~0;
+        const int AllLayers = ~0;
 
         static HashSet<(GameObject, Collider, bool)> _contacts = new HashSet<(GameObject, Collider, bool)>();
 
@@ -252,7 +250,6 @@ namespace UnityEngine
                 hitInfo = new RaycastHit
                 {
                     point = origin + d * tMin,
-                    distance = tMin,
                     normal = axis == 0 ? new Vector3(sign, 0, 0) : axis == 1 ? new Vector3(0, sign, 0) : new Vector3(0, 0, sign),
                     collider = c
                 };

@@ -7,7 +7,6 @@ namespace UnityEngine
 {
     public class Mesh : Object
     {
-        public Mesh() { }
         public Mesh(string name) { this.name = name; }
     }
 
@@ -30,12 +29,6 @@ namespace UnityEngine
         public Material[] sharedMaterials { get; set; } = new Material[0];
         [System.NonSerialized] bool _ownMaterial;
 
-        public Material sharedMaterial
-        {
-            get => sharedMaterials.FirstOrDefault();
-            set => sharedMaterials = new[] { value };
-        }
-
         /// <summary>This renderer's own copy of its first material, made on first read.</summary>
         public Material material
         {
@@ -50,7 +43,6 @@ namespace UnityEngine
                 }
                 return sharedMaterials[0];
             }
-            set => sharedMaterial = value;
         }
     }
 
@@ -77,13 +69,8 @@ namespace UnityEngine
 
         /// <summary>Host side: how many times it was told to play.</summary>
         public int PlayCount { get; private set; }
-        public bool isPlaying { get; private set; }
 
-        public void Play()
-        {
-            PlayCount++;
-            isPlaying = true;
-        }
+        public void Play() => PlayCount++;
     }
 
     public class Animator : Behaviour

@@ -28,7 +28,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None,
         Escape,
         Keypad0,
         F1,
@@ -103,7 +102,7 @@ namespace UnityEngine
         public static void SetInt(string key, int value) => _values[key] = value;
         public static void SetFloat(string key, float value) => _values[key] = value;
         public static bool HasKey(string key) => _values.ContainsKey(key);
-        public static void DeleteAll() => _values.Clear();
+        internal static void DeleteAll() => _values.Clear();
 
         /// <summary>Host side: every key with its value, in key order.</summary>
         public static IEnumerable<KeyValuePair<string, object>> All => _values.ToList();
@@ -130,7 +129,7 @@ namespace UnityEngine
         public static int height = 1080;
     }
 
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         internal int BuildIndex;
         public bool allowSceneActivation { get; set; } = true;
