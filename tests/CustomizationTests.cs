@@ -13,12 +13,11 @@ public class GameCustomizationTests
         Drive.Load(3);
         Host.Click("Rounds +");
         Drive.Press("Menu_Ver", -1);
+        Drive.Press("Menu_Select", 1);
         Drive.Press("Menu_Ver", -1);
         Drive.Press("Menu_Ver", -1);
         Drive.Press("Menu_Hor", 1);
         Drive.Press("Menu_Hor", 1);
-        Host.Click("Events");
-        Engine.Step(0f);
         Assert.Equal(new[] { "6", "150" }, new[] { Drive.Find<Text>("Rounds").text, Drive.Find<Text>("Length").text });
         Assert.Equal(new[] { 6, 5 }, new[] { Active("Burger"), Active("Fries") });
 

@@ -17,9 +17,11 @@ public class LevelSelectTests
         Assert.Equal(Color.yellow, Drive.Find<Image>("Old").color);
         Host.Hover("Pool");
         Assert.Equal(Color.white, Drive.Find<Image>("Old").color);
+        Drive.Press("Menu_Ver", 1);
 
-        Host.Click("Pool");
-        Assert.InRange(Loading().NextLevel, 13, 15);
+        Drive.Select();
+        Assert.NotNull(GameObject.Find("Loading"));
+        Assert.InRange(Loading().NextLevel, 10, 12);
     }
 
     [Theory]

@@ -199,6 +199,24 @@ public class PlayerRuleTests
     }
 
     [Fact]
+    public void SpilledItemsLandOutOfTheHitPlayersReach()
+    {
+        Start();
+        GameObject.Find("Pickup Spawner").SetActive(false);
+        var player = Player(2);
+        for (int trial = 0; trial < 30; trial++)
+        {
+            Drive.SetField(player, "_itemCountArr", new[] { 6, 0, 0, 0, 0, 0, 0, 0 });
+            Drive.SetField(player, "_itemCount", 6);
+            Drive.SetField(player, "_isInvulnerable", false);
+            player.GetHit();
+            Engine.Run(0.3f);
+            Assert.Equal(1, Items(2));
+            foreach (var pickup in Engine.ActiveObjects().Where(g => g.name == "Pickup(Clone)").ToList()) UnityEngine.Object.Destroy(pickup);
+        }
+    }
+
+    [Fact]
     public void AHitCanSpillAValuableWhileRegularItemsAreHeld()
     {
         Start();

@@ -65,6 +65,12 @@ public class RoundTests
         Engine.Step(1f / 60f);
         Assert.Null(GameObject.Find("Pause Menu"));
         Assert.Equal(1f, Time.timeScale);
+
+        Input.PressKey(KeyCode.Escape);
+        Drive.Press("Menu_Ver", -1);
+        Drive.Press("Menu_Ver", -1);
+        Drive.Select();
+        Assert.NotNull(GameObject.Find("P1 Controls"));
     }
 
     [Fact]
@@ -150,7 +156,7 @@ public class RoundTests
     {
         Start();
         GameObject.Find("Pickup Spawner").SetActive(false);
-        Give(2, ItemTypesEnum.Default, 2);
+        Give(2, ItemTypesEnum.Default, 6);
         Give(1, ItemTypesEnum.Softball);
         FaceX(1);
         Engine.Run(0.3f);
@@ -159,9 +165,11 @@ public class RoundTests
         Engine.Run(0.6f);
 
         Assert.True(P(2).transform.FindChild("Stun Stars").gameObject.activeSelf);
-        Assert.Equal(0, Items(2));
-        Assert.Equal(2, Engine.ActiveObjects().Count(g => g.name == "Pickup(Clone)"));
+        Assert.Equal(1, Items(2));
         Assert.Null(GameObject.Find("Thrown Item(Clone)"));
+        Engine.Run(3f);
+        Assert.Equal(1, Items(2));
+        Assert.Equal(5, Engine.ActiveObjects().Count(g => g.name == "Pickup(Clone)"));
     }
 
     [Fact]
@@ -235,5 +243,10 @@ public class RoundTests
         var animator = animal.GetComponent<Animator>();
         Assert.Equal(5f / 7.5f, animator.GetFloat("speed"), 2);
         Assert.Equal(0.5f, animator.speed, 2);
+
+        Input.SetAxis("Keyboard_Vertical", 0);
+        Engine.Run(0.1f);
+        Assert.Equal(0f, animator.GetFloat("speed"));
+        Assert.Equal(0.1f, animator.speed, 2);
     }
 }

@@ -1,6 +1,7 @@
-// A stand-in for Unity: plain physics. Every collider is its world box (axis-aligned); after each
-// frame's Updates, overlapping boxes send trigger and collision messages, bodies with gravity fall,
-// and rays and spheres are tested against the boxes.
+// A stand-in for Unity: plain physics. Every collider is its world box (axis-aligned; only a box
+// collider's box turns with its object, the round ones stay round); after each frame's Updates,
+// overlapping boxes send trigger and collision messages (two spheres only when their centres are
+// closer than their radii), bodies with gravity fall, and rays and spheres are tested against the boxes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -50,7 +51,7 @@ namespace UnityEngine
                 Vector3 c = transform.TransformPoint(center);
                 Vector3 s = transform.lossyScale;
                 Vector3 h = new Vector3(Math.Abs(half.x * s.x), Math.Abs(half.y * s.y), Math.Abs(half.z * s.z));
-                Quaternion r = transform.rotation;
+                Quaternion r = this is BoxCollider ? transform.rotation : Quaternion.identity;
                 Vector3 ax = r * new Vector3(h.x, 0, 0), ay = r * new Vector3(0, h.y, 0), az = r * new Vector3(0, 0, h.z);
                 Vector3 e = new Vector3(
                     Math.Abs(ax.x) + Math.Abs(ay.x) + Math.Abs(az.x),
@@ -73,6 +74,19 @@ namespace UnityEngine
         public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
         internal override (Vector3, Vector3) LocalBox => (center, Vector3.one * radius);
+
+        /// <summary>Whether the two spheres' centres are closer than the sum of their scaled radii.</summary>
+        internal bool Touches(SphereCollider other) =>
+            (transform.TransformPoint(center) - other.transform.TransformPoint(other.center)).magnitude < WorldRadius + other.WorldRadius;
+
+        float WorldRadius
+        {
+            get
+            {
+                Vector3 s = transform.lossyScale;
+                return radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
+            }
+        }
     }
 
     public class CapsuleCollider : Collider
@@ -95,13 +109,14 @@ namespace UnityEngine
         internal override (Vector3, Vector3) LocalBox =>
             (center, new Vector3(radius, Math.Max(height * 0.5f, radius), radius));
 
-        /// <summary>Moves the transform, stopping at the ground plane y = 0.</summary>
+        /// <summary>Moves the transform, stopping at the ground plane y = 0; velocity is the motion made over the frame.</summary>
         public void Move(Vector3 motion)
         {
-            Vector3 p = transform.position + motion;
+            Vector3 start = transform.position;
+            Vector3 p = start + motion;
             isGrounded = p.y <= 0f;
             if (isGrounded) p.y = 0f;
-            velocity = Time.deltaTime > 0f ? motion / Time.deltaTime : Vector3.zero;
+            velocity = Time.deltaTime > 0f ? (p - start) / Time.deltaTime : Vector3.zero;
             transform.position = p;
         }
     }
@@ -179,6 +194,7 @@ namespace UnityEngine
                 {
                     Collider a = colliders[i], b = colliders[j];
                     if (a.gameObject == b.gameObject || !(moving[i] || moving[j]) || !Overlap(boxes[i], boxes[j])) continue;
+                    if (a is SphereCollider sa && b is SphereCollider sb && !sa.Touches(sb)) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     now.Add((a.gameObject, b, trigger));
                     now.Add((b.gameObject, a, trigger));

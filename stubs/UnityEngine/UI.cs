@@ -3,6 +3,7 @@
 using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace UnityEngine.Events
 {
@@ -98,6 +99,17 @@ namespace UnityEngine.EventSystems
     {
         public GameObject currentSelectedGameObject { get; private set; }
         public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
+
+        /// <summary>As Unity's input module: when the submit button goes down, presses the selected object.</summary>
+        void Update()
+        {
+            GameObject selected = currentSelectedGameObject;
+            if (!Input.GetButtonDown("Menu_Select") || selected == null || !selected.activeInHierarchy) return;
+            var button = selected.GetComponent<Button>();
+            var toggle = selected.GetComponent<Toggle>();
+            if (button != null && button.enabled) button.onClick.Invoke();
+            else if (toggle != null && toggle.enabled) toggle.isOn = !toggle.isOn;
+        }
     }
 
     public class EventTrigger : Behaviour
