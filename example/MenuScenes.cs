@@ -11,18 +11,17 @@ public static partial class Scenes
     {
         var events = EventSystem();
         var gameManager = SimpleGameManager();
-        var menu = SettingsMenu(Obj("Canvas"), events, gameManager, true);
+        var menu = SettingsMenu(Obj("Settings", Obj("Canvas")), events, gameManager, true);
         Button("Back", menu.gameObject, () => gameManager.ChangeLevel(0));
         WireBack(menu);
     }
 
     /// <summary>
-    /// "Settings" under the parent: a row a player, the two volume rows, and the bottom buttons
+    /// The settings on the root: a row a player, the two volume rows, and the bottom buttons
     /// "Controls" and "Back"; the caller adds "Back" with its onClick and then calls WireBack.
     /// </summary>
-    static SettingsMenu SettingsMenu(GameObject parent, UnityEngine.EventSystems.EventSystem events, GameManager gameManager, bool closeToMain)
+    static SettingsMenu SettingsMenu(GameObject root, UnityEngine.EventSystems.EventSystem events, GameManager gameManager, bool closeToMain)
     {
-        var root = Obj("Settings", parent);
         var menu = Add<SettingsMenu>(root, "_closeToMain", closeToMain, "controlsLevelId", 5,
             "_controlNames", new[] { "Keyboard", "Controller", "Disabled" }, "_eventSystem", events, "_gameManager", gameManager,
             "_selectedColor", Color.yellow, "_buttonSelectedColor", Color.yellow,
@@ -62,7 +61,7 @@ public static partial class Scenes
         return menu;
     }
 
-    /// <summary>Wires the bottom buttons, once "Back" stands under "Settings".</summary>
+    /// <summary>Wires the bottom buttons, once "Back" stands under the settings' root.</summary>
     static void WireBack(SettingsMenu menu)
     {
         var controls = menu.transform.FindChild("Controls").GetComponent<Button>();
@@ -78,7 +77,9 @@ public static partial class Scenes
         var loading = Inactive(Obj("Loading", canvas));
         var start = Button("Start", loading);
         Inactive(start.gameObject);
-        var screen = Add<LoadingScreen>(loading, "_fillBar", Image("Fill", loading).gameObject, "_startButton", start.gameObject,
+        var fill = Image("Fill", loading);
+        fill.fillAmount = 0f;
+        var screen = Add<LoadingScreen>(loading, "_fillBar", fill.gameObject, "_startButton", start.gameObject,
             "_tipObjects", new[] { "Tip 1", "Tip 2", "Tip 3", "Tip 4" }.Select(n => Image(n, loading).gameObject).ToArray(),
             "_sprites", Sprites("Tip A", "Tip B", "Tip C", "Tip D", "Tip E", "Tip F"));
         start.onClick.AddListener(screen.ChangeLevel);

@@ -14,7 +14,7 @@ public class MainMenu : MonoBehaviour
 	[SerializeField] private int _startId;
 	[SerializeField] private int _settingsId;
 	[SerializeField] private float _timeBetweenPresses = 0.3f;
-	private bool _canPress = true;
+	private bool _canPress = false;
 	private int _loc;
 	private int _locMax;
 	private float _timer;

@@ -208,8 +208,8 @@ public class SettingsMenu : MonoBehaviour {
             }
 
             if (Input.GetAxisRaw("Menu_Select") > 0.1f) {
-                // Select toggles mute on the slider rows and closes on either bottom button. The
-                // control rows ignore it.
+                // Select toggles mute on the slider rows; on the bottom buttons it opens the
+                // controls screen from "Controls" and closes from "Back". The control rows ignore it.
                 switch (_loc) {
                     case 4:
                         _volumeMute[0].isOn = !_volumeMute[0].isOn;
@@ -219,7 +219,10 @@ public class SettingsMenu : MonoBehaviour {
                         break;
                     case 6:
                     case 7:
-                        if (_closeToMain) {
+                        if (_closeToMain && _loc == 6) {
+                            ToggleControlsInfo();
+                        }
+                        else if (_closeToMain) {
                             _gameManager.ChangeLevel(0);
                         }
                         else {

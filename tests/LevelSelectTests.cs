@@ -48,6 +48,7 @@ public class LoadingScreenTests
     {
         Drive.Load(2);
         Host.Click("Old");
+        Assert.Equal(0f, Drive.Find<Image>("Fill").fillAmount);
         Engine.Run(1f);
         float early = Drive.Find<Image>("Fill").fillAmount;
         Assert.True(early < 1f);

@@ -5,11 +5,17 @@ using Xunit;
 
 public class MainMenuTests
 {
+    /// <summary>Loads the main menu and waits out its delay before the first press.</summary>
+    static void LoadMenu(params (string key, object value)[] prefs)
+    {
+        Drive.Load(0, prefs);
+        Engine.Run(0.35f);
+    }
+
     [Fact]
     public void NavigatingToPlayAndSelectingOpensGameCustomizationAndResetsTheSeries()
     {
-        Drive.Load(0, ("OverallScore2", 7), ("RoundNumber", 3));
-        Engine.Run(0.1f);
+        LoadMenu(("OverallScore2", 7), ("RoundNumber", 3));
         Assert.Equal(0, PlayerPrefs.GetInt("OverallScore2"));
         Assert.Equal(0, PlayerPrefs.GetInt("RoundNumber"));
 
@@ -23,7 +29,7 @@ public class MainMenuTests
     [Fact]
     public void FirstPressSelectsWithoutMovingAndUpStopsAtTheTop()
     {
-        Drive.Load(0);
+        LoadMenu();
         Drive.Press("Menu_Key_Ver", -1);
         Drive.Press("Menu_DPad_Hor", 1);
         Drive.Select();
@@ -34,7 +40,7 @@ public class MainMenuTests
     [Fact]
     public void DownStopsAtTheLastButton()
     {
-        Drive.Load(0);
+        LoadMenu();
         for (int i = 0; i < 5; i++) Drive.Press("Menu_Ver", -1);
         Drive.Select();
 
@@ -44,7 +50,7 @@ public class MainMenuTests
     [Fact]
     public void MouseHoverThenSelectPressesTheHoveredButton()
     {
-        Drive.Load(0);
+        LoadMenu();
         Host.Hover("Settings");
         Host.Hover("Play");
         Drive.Select();

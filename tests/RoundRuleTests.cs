@@ -93,7 +93,13 @@ public class GameManagerRuleTests
         Host.Click("Change Controls");
         Assert.NotNull(GameObject.Find("Control Selection"));
         Assert.Equal(0f, Time.timeScale);
+        Host.Click("Back");
+        Assert.Null(GameObject.Find("Control Selection"));
+        Assert.NotNull(GameObject.Find("Pause Menu"));
+        Host.Click("Change Controls");
+        Assert.NotNull(GameObject.Find("P1 Controls"));
         Host.Click("Play");
+        Assert.Equal(1f, Time.timeScale);
         Input.PressKey(KeyCode.Escape);
         Engine.Step(1f / 60f);
         Host.Click("Quit");

@@ -28,17 +28,21 @@ public class SettingsTests
         Drive.Press("Menu_Select", 1);
         Assert.Equal("55%", Drive.Find<Text>("Text").text);
 
-        Host.Click("Back");
-        Engine.Step(0f);
+        for (int i = 0; i < 3; i++) Drive.Press("Menu_Ver", -1);
+        Drive.Select();
+        Input.SetAxis("Menu_Select", 0);
+        Engine.Run(1f);
         Assert.Equal(0, Engine.CurrentScene);
+        Assert.False(Application.HasQuit);
         Assert.Equal(1, PlayerPrefs.GetInt("P1Controls"));
         Assert.Equal(0, PlayerPrefs.GetInt("P2Controls"));
         Assert.Equal(0.55f, PlayerPrefs.GetFloat("MusicVolume"), 3);
         Assert.Equal(1, PlayerPrefs.GetInt("VolumeMute"));
 
         Drive.Load(1);
-        Host.Click("Controls");
-        Engine.Step(0f);
+        for (int i = 0; i < 7; i++) Drive.Press("Menu_Ver", -1);
+        Input.SetAxis("Menu_Select", 1);
+        Engine.Step(1f / 60f);
         Assert.Equal(5, Engine.CurrentScene);
     }
 
