@@ -255,7 +255,7 @@ public static partial class Scenes
         var animation = Add<CharacterAnimation>(player);
         Add<PlayerAppearance>(player, "_hats", hats, "_animals", animals, "_playerId", number - 1,
             "_animationScript", animation, "_animalAnimators", animators);
-        Add<Player>(player, "_playerNumber", number, "_gameManager", gameManager, "_audioSource", checkoutSound,
+        Add<Player>(player, "_playerNumber", number, "_isUsingSimpleThrowing", false, "_gameManager", gameManager, "_audioSource", checkoutSound,
             "_controller", controller, "_thrownItemPrefab", thrown, "_pickupPrefab", pickup, "_cam", rig,
             "_cartItemsArr", carts, "_directionArrow", arrow, "_crown", crown, "_stunStars", stars,
             "_radialProgressImage", progress, "_arrowImage", dash);

@@ -304,7 +304,7 @@ public class GameManager : MonoBehaviour
 
             #region Events
 
-            if (_events)
+            if (_events || _eventBool)
                 Event();
 
             // The warning signs start two seconds before an event is due. They are skipped near

@@ -567,9 +567,9 @@ public class Player : MonoBehaviour
                     _isEnlarged = false;
                     _enlargeTime = 0f;
 
-                    // Dividing reverses the 0.75 applied on the hit. In the mode where it wasn't
-                    // applied, this raises the multiplier instead.
-                    _itemSpeedMultiplier /= 0.75f;
+                    // The hit is the only place that changes the multiplier, so every 0.75 it
+                    // applied is undone by going back to 1.
+                    _itemSpeedMultiplier = 1f;
 
                     _transform.localScale = _defaultScale;
                 }
@@ -626,8 +626,8 @@ public class Player : MonoBehaviour
                 {
                     inputVector = hit.point - _transform.position;
 
-                    // X is negated to fit the Atan2 angle to Unity's clockwise yaw; the keyboard
-                    // path then subtracts 90 degrees to line up with the arrow's rest pose.
+                    // X is negated to fit the Atan2 angle to Unity's clockwise yaw; both paths
+                    // then subtract 90 degrees to line up with the arrow's rest pose.
                     Vector3 distanceVec = new Vector3(-inputVector.x, 0f, inputVector.z).normalized;
 
                     float tempAngle = Mathf.Atan2(distanceVec.z, distanceVec.x);
@@ -704,6 +704,7 @@ public class Player : MonoBehaviour
                     float tempAngle = Mathf.Atan2(distanceVec.z, distanceVec.x);
                     tempAngle *= Mathf.Rad2Deg;
                     tempAngle -= _transform.localEulerAngles.y;
+                    tempAngle -= 90;
 
                     _directionArrow.transform.RotateAround(_transform.position, Vector3.up, tempAngle - _currThrowAngle);
                     _currThrowAngle = tempAngle;
@@ -1010,9 +1011,8 @@ public class Player : MonoBehaviour
                 case ItemTypesEnum.GiantPill:
                     {
                         _isEnlarged = true;
-                        // The enlargement timer restarts on every GiantPill hit. The 0.75 speed
-                        // factor is undone by dividing at expiry, so a repeat hit before expiry
-                        // stacks the slowdown.
+                        // The enlargement timer restarts on every GiantPill hit. In the overpowered
+                        // mode each hit slows by another 0.75 until expiry restores full speed.
                         _enlargeTime = 0f;
                         
                         if (_isOverpoweredItemsGame)
@@ -1141,6 +1141,7 @@ public class Player : MonoBehaviour
 				if(itemTypeToDrop == ItemTypesEnum.Valuable)
 				{
 					pickup.GetComponent<ItemType>().ValuableType = valuableItemTypeToDrop;
+					pickup.GetComponent<ItemType>().PickupItemType = ItemTypesEnum.Valuable;
 				}
 				else
 				{

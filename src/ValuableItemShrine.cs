@@ -75,7 +75,7 @@ public class ValuableItemShrine : MonoBehaviour
             if (value == false) {
                 _timeSinceLastSpawn = 0;
                 _valuableItemPickup.SetActive(false);
-
+                _collision.enabled = false;
                 _particles.SetActive(false);
             } else {
                 Debug.Log("Why was the ValuableItemShrine enabled manually through another script?");

@@ -49,9 +49,22 @@ public static class RoundDrive
         Engine.Step(1f / 60f);
     }
 
-    /// <summary>Player 1 throws with the keyboard.</summary>
-    public static void Throw()
+    /// <summary>Puts the mouse over the floor point, through the main camera, which looks along +Z tilted down.</summary>
+    public static void MouseOver(Vector3 point)
     {
+        Vector3 Floor(float x, float y)
+        {
+            var ray = Camera.main.ScreenPointToRay(new Vector3(x, y, 0));
+            return ray.origin - ray.direction * (ray.origin.y / ray.direction.y);
+        }
+        Vector3 origin = Floor(0, 0);
+        Input.mousePosition = new Vector3((point.x - origin.x) / (Floor(1, 0) - origin).x, (point.z - origin.z) / (Floor(0, 1) - origin).z, 0);
+    }
+
+    /// <summary>Player 1 throws with the keyboard, the mouse over the target, or else ten units along its facing.</summary>
+    public static void Throw(Vector3? target = null)
+    {
+        MouseOver(target ?? P(1).transform.position + P(1).transform.forward * 10);
         Input.SetAxis("Keyboard_Throw", 1);
         Engine.Step(1f / 60f);
         Input.SetAxis("Keyboard_Throw", 0);

@@ -151,9 +151,15 @@ public class GameManagerRuleTests
     }
 
     [Fact]
-    public void NoEventWhenEventsAreOff()
+    public void AnEventRunningWhileEventsAreOffRunsOutAndNoNewOneStarts()
     {
-        Start(("Events", 0));
+        var gameManager = Start(("Events", 0));
+        Drive.SetField(gameManager, "_eventBool", true);
+        gameManager.PickEvent();
+        Engine.Run(9.9f);
+        Assert.NotNull(GameObject.Find("Event Popup"));
+        Engine.Run(0.5f);
+        Assert.Null(GameObject.Find("Event Popup"));
         Engine.Run(31f);
         Assert.Null(GameObject.Find("Event Popup"));
     }
@@ -251,6 +257,39 @@ public class PlayerRuleTests
         Assert.Equal(Vector3.one * 1.25f, P(2).transform.localScale);
         Engine.Run(0.2f);
         Assert.Equal(Vector3.one, P(2).transform.localScale);
+        Hold("Controller1_LeftStickHorizontal", 1, 1f);
+        Assert.InRange(P(2).transform.position.x, 9.8f, 10.2f);
+    }
+
+    [Fact]
+    public void AControllersArrowAndThrowFollowTheRightStick()
+    {
+        Start();
+        GameObject.Find("Pickup Spawner").SetActive(false);
+        var arrow = P(2).transform.FindChild("Arrow");
+        Hold("Controller1_RightStickVertical", -1, 0.1f);
+        Assert.True(arrow.forward.z > 0.99f);
+        Give(2, ItemTypesEnum.Softball);
+        Engine.Run(0.3f);
+        Input.SetAxis("Controller1_RightStickHorizontal", 1);
+        Engine.Step(1f / 60f);
+        Assert.True(arrow.forward.x > 0.99f);
+        Input.SetAxis("Controller1_Throw", 1);
+        Engine.Run(0.2f);
+        Assert.True(GameObject.Find("Thrown Item(Clone)").transform.position.x > P(2).transform.position.x + 1f);
+    }
+
+    [Fact]
+    public void ASpilledValuableIsTakenBackAsAValuable()
+    {
+        Start();
+        GameObject.Find("Pickup Spawner").SetActive(false);
+        Give(1, ItemTypesEnum.Valuable, 1, ValuableTypesEnum.GoldenBurger);
+        Player(1).GetHit();
+        Assert.Equal(0, Valuables(1));
+        GameObject.Find("Pickup(Clone)").transform.position = P(1).transform.position + new Vector3(0, 1.5f, 0);
+        Engine.Step(1f / 60f);
+        Assert.Equal(new[] { 0, 1 }, new[] { Items(1), Valuables(1) });
     }
 }
 
@@ -415,6 +454,9 @@ public class PickupRuleTests
         Assert.NotNull(GameObject.Find("Particles"));
         shrine.IsActive = false;
         Assert.Null(GameObject.Find("Valuable") ?? GameObject.Find("Particles"));
+        P(1).transform.position = shrine.transform.position;
+        Engine.Step(1f / 60f);
+        Assert.False(P(1).transform.FindChild("Shrine Progress").gameObject.activeSelf);
         Engine.Run(1f);
         Assert.Equal("Shrine Time Left : 29s", Drive.Find<Text>("Shrine Text").text);
         Assert.Equal(2f * 29f / 30f, GameObject.Find("Shrine Timer").transform.localScale.x, 2);

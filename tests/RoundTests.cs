@@ -158,9 +158,8 @@ public class RoundTests
         GameObject.Find("Pickup Spawner").SetActive(false);
         Give(2, ItemTypesEnum.Default, 6);
         Give(1, ItemTypesEnum.Softball);
-        FaceX(1);
         Engine.Run(0.3f);
-        Throw();
+        Throw(P(2).transform.position);
         Assert.NotNull(GameObject.Find("Thrown Item(Clone)"));
         Engine.Run(0.6f);
 
