@@ -74,19 +74,6 @@ namespace UnityEngine
         public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
         internal override (Vector3, Vector3) LocalBox => (center, Vector3.one * radius);
-
-        /// <summary>Whether the two spheres' centres are closer than the sum of their scaled radii.</summary>
-        internal bool Touches(SphereCollider other) =>
-            (transform.TransformPoint(center) - other.transform.TransformPoint(other.center)).magnitude < WorldRadius + other.WorldRadius;
-
-        float WorldRadius
-        {
-            get
-            {
-                Vector3 s = transform.lossyScale;
-                return radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
-            }
-        }
     }
 
     public class CapsuleCollider : Collider
@@ -174,6 +161,17 @@ namespace UnityEngine
             a.min.x < b.max.x && b.min.x < a.max.x && a.min.y < b.max.y && b.min.y < a.max.y &&
             a.min.z < b.max.z && b.min.z < a.max.z;
 
+        /// <summary>
+        /// Whether two spheres, given by their boxes (which do not turn), have centres closer than the
+        /// sum of their scaled radii: each radius is its box's largest half size.
+        /// </summary>
+        static bool SpheresTouch((Vector3 min, Vector3 max) a, (Vector3 min, Vector3 max) b)
+        {
+            Vector3 halfA = (a.max - a.min) * 0.5f, halfB = (b.max - b.min) * 0.5f;
+            float radii = Math.Max(halfA.x, Math.Max(halfA.y, halfA.z)) + Math.Max(halfB.x, Math.Max(halfB.y, halfB.z));
+            return (a.min + halfA - (b.min + halfB)).magnitude < radii;
+        }
+
         /// <summary>Falling bodies, then the trigger and collision messages of the overlaps.</summary>
         internal static void Simulate(float deltaTime)
         {
@@ -194,7 +192,7 @@ namespace UnityEngine
                 {
                     Collider a = colliders[i], b = colliders[j];
                     if (a.gameObject == b.gameObject || !(moving[i] || moving[j]) || !Overlap(boxes[i], boxes[j])) continue;
-                    if (a is SphereCollider sa && b is SphereCollider sb && !sa.Touches(sb)) continue;
+                    if (a is SphereCollider && b is SphereCollider && !SpheresTouch(boxes[i], boxes[j])) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     now.Add((a.gameObject, b, trigger));
                     now.Add((b.gameObject, a, trigger));
