@@ -35,10 +35,8 @@ public class ControlsScreen : MonoBehaviour
     
 	void Update () 
 	{
-        if(Input.GetAxisRaw("Menu_Select") > 0.1f)
+        if(Input.GetButtonDown("Menu_Select"))
         {
-            // This is not debounced, so ChangeLevel can be called on every frame while select is
-            // held.
             _gameManager.ChangeLevel(1);
         } 
         ray = Camera.main.ScreenPointToRay(Input.mousePosition);

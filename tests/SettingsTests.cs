@@ -41,9 +41,12 @@ public class SettingsTests
 
         Drive.Load(1);
         for (int i = 0; i < 7; i++) Drive.Press("Menu_Ver", -1);
-        Input.SetAxis("Menu_Select", 1);
-        Engine.Step(1f / 60f);
+        Drive.Select();
+        Input.SetAxis("Menu_Select", 0);
+        Engine.Run(1f);
         Assert.Equal(5, Engine.CurrentScene);
+        Drive.Select();
+        Assert.Equal(1, Engine.CurrentScene);
     }
 
     [Fact]
