@@ -60,7 +60,10 @@ public class ControlsScreen : MonoBehaviour
                         // so the hovered key stays down.
                         if (_lastButton != null && _lastButton != selectedButtonBI)
                         {
-                            _lastButton.MoveUp(0.2f);
+                            if (_lastButton.Type == ButtonIdentifier.ButtonType.BackButton)
+                                _lastButton.MoveOut(0.2f);
+                            else
+                                _lastButton.MoveUp(0.2f);
                             _lastButton = null;
                         }
                         _lastButton = selectedButtonBI;
@@ -70,7 +73,10 @@ public class ControlsScreen : MonoBehaviour
                         selectedButtonBI.MoveDown(0.1f);
                         if (_lastButton != null && _lastButton != selectedButtonBI)
                         {
-                            _lastButton.MoveUp(0.2f);
+                            if (_lastButton.Type == ButtonIdentifier.ButtonType.BackButton)
+                                _lastButton.MoveOut(0.2f);
+                            else
+                                _lastButton.MoveUp(0.2f);
                             _lastButton = null;
                         }
                         _lastButton = selectedButtonBI;
@@ -87,7 +93,10 @@ public class ControlsScreen : MonoBehaviour
                         selectedButtonBI.MoveIn(0.1f);
                         if (_lastButton != null && _lastButton != selectedButtonBI)
                         {
-                            _lastButton.MoveOut(0.2f);
+                            if (_lastButton.Type == ButtonIdentifier.ButtonType.BackButton)
+                                _lastButton.MoveOut(0.2f);
+                            else
+                                _lastButton.MoveUp(0.2f);
                             _lastButton = null;
                         }
                         _lastButton = selectedButtonBI;
@@ -98,7 +107,10 @@ public class ControlsScreen : MonoBehaviour
                         selectedButtonBI.MoveDown(0.1f);
                         if (_lastButton != null && _lastButton != selectedButtonBI)
                         {
-                            _lastButton.MoveUp(0.2f);
+                            if (_lastButton.Type == ButtonIdentifier.ButtonType.BackButton)
+                                _lastButton.MoveOut(0.2f);
+                            else
+                                _lastButton.MoveUp(0.2f);
                             _lastButton = null;
                         }
                         _lastButton = selectedButtonBI;
@@ -231,7 +243,10 @@ public class ControlsScreen : MonoBehaviour
             if (_timeButtonHeld > _holdDuration)
             {
                
-                _lastButton.MoveUp(0.2f);
+                if (_lastButton.Type == ButtonIdentifier.ButtonType.BackButton)
+                    _lastButton.MoveOut(0.2f);
+                else
+                    _lastButton.MoveUp(0.2f);
                 _timeButtonHeld = 0;
                 _lastButton = null;
 

@@ -71,5 +71,16 @@ public class ControlsScreenTests
         Assert.Equal("A:", Shown("Button"));
         Assert.Equal(2f, KeyPosition("W").y, 3);
         Assert.Equal(1.98f, KeyPosition("A").y, 3);
+
+        // A back button left while it still moves in goes back out, and so does a key left for one.
+        MouseOver(-2, -2);
+        Engine.Step(1f / 60f);
+        Engine.Step(1f / 60f);
+        MouseOver(-6, 2);
+        Engine.Run(0.4f);
+        Assert.Equal(0f, KeyPosition("LeftBack").z, 3);
+        MouseOver(-2, -2);
+        Engine.Run(0.4f);
+        Assert.Equal(2f, KeyPosition("W").y, 3);
     }
 }
