@@ -440,13 +440,13 @@ public class GameManager : MonoBehaviour
             return;
         }
 
-        // While the current leader has 0 points, the first player to score always becomes leader,
-        // even if their points are negative. The previous leader's IsLeader flag is not cleared on
-        // this path.
-        if (_playerScoresArr[_winningPlayer - 1] == 0)
+        // While the current leader has 0 points, the first player to reach a positive score
+        // becomes leader, the current leader included, and the previous leader's flag is cleared.
+        if (_playerScoresArr[_winningPlayer - 1] == 0 && _playerScoresArr[player - 1] + points > 0)
         {
             _playerScoresArr[player - 1] += points;
             _scoreTextArr[player - 1].text = "" + _playerScoresArr[player - 1];
+            _playerArr[_winningPlayer - 1].GetComponent<Player>().IsLeader = false;
             _winningPlayer = player;
             _playerArr[_winningPlayer - 1].GetComponent<Player>().IsLeader = true;
         }
@@ -456,12 +456,15 @@ public class GameManager : MonoBehaviour
             _scoreTextArr[player - 1].text = "" + _playerScoresArr[player - 1];
 
             // A leader only changes on a strictly higher score, so on a tie the current leader
-            // stays.
-            if (_playerScoresArr[player - 1] > _playerScoresArr[_winningPlayer - 1])
+            // stays. Every player is compared, so a leader who loses points hands the lead on.
+            for (int i = 1; i <= 4; i++)
             {
-                _playerArr[_winningPlayer - 1].GetComponent<Player>().IsLeader = false;
-                _winningPlayer = player;
-                _playerArr[_winningPlayer - 1].GetComponent<Player>().IsLeader = true;
+                if (_playerScoresArr[i - 1] > _playerScoresArr[_winningPlayer - 1])
+                {
+                    _playerArr[_winningPlayer - 1].GetComponent<Player>().IsLeader = false;
+                    _winningPlayer = i;
+                    _playerArr[_winningPlayer - 1].GetComponent<Player>().IsLeader = true;
+                }
             }
         }
     }
@@ -490,9 +493,8 @@ public class GameManager : MonoBehaviour
 
         else
         {
-            // 0 means a tie for first place; no player has a strictly higher score than all the
-            // others.
-            _winningPlayer = 0;
+            // On a tie for first place no player has a strictly higher score than all the others,
+            // so the current leader stays, as in AddPoints.
         }
     }
 

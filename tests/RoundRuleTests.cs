@@ -14,20 +14,23 @@ public class GameManagerRuleTests
     public void FirstScorerLeadsAndTheLeadChangesOnlyOnAHigherScore()
     {
         var gameManager = Start();
-        gameManager.AddPoints(1, -5);
+        gameManager.AddPoints(2, -5);
+        Assert.False(Crown(2));
+        gameManager.AddPoints(1, 1);
+        gameManager.AddPoints(1, -1);
         Assert.True(Crown(1));
-        gameManager.AddPoints(2, 1);
-        Assert.True(Crown(2) && !Crown(1));
-        gameManager.AddPoints(1, 6);
+        gameManager.AddPoints(2, 6);
         Assert.True(Crown(2) && !Crown(1));
         gameManager.AddPoints(1, 1);
+        Assert.True(Crown(2) && !Crown(1));
+        gameManager.AddPoints(2, -2);
         gameManager.AddPoints(5, 10);
         Assert.True(Crown(1) && !Crown(2));
-        Assert.Equal(new[] { "2", "1" }, new[] { "Score P1", "Score P2" }.Select(n => Drive.Find<TextMesh>(n).text));
+        Assert.Equal(new[] { "1", "-1" }, new[] { "Score P1", "Score P2" }.Select(n => Drive.Find<TextMesh>(n).text));
     }
 
     [Fact]
-    public void CheckWinnerNamesTheStrictLeaderOrZeroOnATie()
+    public void CheckWinnerNamesTheStrictLeaderAndKeepsTheLeaderOnATie()
     {
         var gameManager = Start();
         gameManager.AddPoints(1, 2);
@@ -36,7 +39,9 @@ public class GameManagerRuleTests
         Assert.Equal(3, Drive.Field<int>(gameManager, "_winningPlayer"));
         gameManager.AddPoints(1, 1);
         gameManager.CheckWinner();
-        Assert.Equal(0, Drive.Field<int>(gameManager, "_winningPlayer"));
+        Drive.SetField(gameManager, "_time", 0f);
+        Engine.Step(1f / 60f);
+        Assert.Equal("Player 3", Drive.Find<Image>("Winner").sprite.name);
     }
 
     [Fact]
