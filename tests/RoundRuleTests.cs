@@ -264,6 +264,15 @@ public class PlayerRuleTests
         Assert.Equal(Vector3.one, P(2).transform.localScale);
         Hold("Controller1_LeftStickHorizontal", 1, 1f);
         Assert.InRange(P(2).transform.position.x, 9.8f, 10.2f);
+
+        // In the overpowered mode two hits slow twice, and the expiry restores full speed.
+        Drive.SetField(Player(2), "_isOverpoweredItemsGame", true);
+        Player(2).GetHit(ItemTypesEnum.GiantPill);
+        Drive.SetField(Player(2), "_isInvulnerable", false);
+        Player(2).GetHit(ItemTypesEnum.GiantPill);
+        Engine.Run(5.1f);
+        Hold("Controller1_LeftStickHorizontal", -1, 1f);
+        Assert.InRange(P(2).transform.position.x, 4.8f, 5.2f);
     }
 
     [Fact]
