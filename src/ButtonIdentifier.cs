@@ -177,12 +177,12 @@ public class ButtonIdentifier : MonoBehaviour
             _canMove = false;
 
             _elapsedTime += Time.deltaTime;
-            // _rotateDegrees adds up and is passed to Rotate each frame on top of the current
-            // rotation, so the spin speeds up the longer it runs.
+            // _rotateDegrees adds up the turn so far, and each frame turns by this frame's step
+            // only, so the spin keeps its speed and stops after a full turn.
             _rotateDegrees += _rotateSpeed * Time.deltaTime;
             if (_rotateDegrees < 360)
             {
-                transform.Rotate(0, _rotateDegrees, 0);
+                transform.Rotate(0, _rotateSpeed * Time.deltaTime, 0);
             }
             if (_elapsedTime > _movementDuration)
             {

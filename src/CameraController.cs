@@ -54,8 +54,9 @@ public class CameraController : MonoBehaviour
 		// calculate a size that will fit a circle of the scaled size
 		float size = dist * scale * _zoomFactor;
 		
-		// set a minimum size
-		if (size < _minCamSize) size = _minCamSize;
+		// set a minimum size, also when every player stands on the focus and dist is 0, which
+		// makes the size not a number
+		if (size < _minCamSize || float.IsNaN(size)) size = _minCamSize;
 		
 		// Example: dist 4 and border 2 give scale 1.5 and a size of 4 × 1.5 × 0.707 ≈ 4.24.
 		_camera.orthographicSize = size;

@@ -159,7 +159,7 @@ public class ItemType : MonoBehaviour
 					// Tripled relative to the current scale, so repeated sets compound: two sets
 					// give 9 times.
 					transform.localScale *= 3;
-					transform.Rotate(transform.right, 30);
+					transform.Rotate(transform.right, 30, Space.World);
 					break;
 
 				case ItemTypesEnum.SmallPill:

@@ -43,8 +43,7 @@ public class Level : MonoBehaviour {
 		//Stands1
 		for (int i = 0; i < StandSpawns1.Length; i++)
 		{
-			// Counts spawns visited, not stands placed, so only the first _maxStands spawns in
-			// each group can get a stand.
+			// Counts the stands placed, so each group gets at most _maxStands stands.
 			if (_nrOfStands1 < _maxStands) //Limits the number of stands to _maxStands
 			{
 				// Outside the forced minimum, 3 of the 5 values spawn a stand, a 60% chance per
@@ -80,10 +79,8 @@ public class Level : MonoBehaviour {
 						Instantiate(Stands[ran3], StandSpawns1[i].transform.position, Quaternion.Euler(0, 270, 0));
 					}
 
-
+					_nrOfStands1++; //Up the number of stands alive
 				}
-
-				_nrOfStands1++; //Up the number of stands alive
 			}
 
 		}
@@ -121,10 +118,8 @@ public class Level : MonoBehaviour {
 						Instantiate(Stands[ran3], StandSpawns2[i].transform.position, Quaternion.Euler(0, 270, 0));
 					}
 
-
+					_nrOfStands2++; //Up the number of stands alive
 				}
-
-				_nrOfStands2++; //Up the number of stands alive
 			}
 		}
 		//Stands3
@@ -161,10 +156,8 @@ public class Level : MonoBehaviour {
 						Instantiate(Stands[ran3], StandSpawns3[i].transform.position, Quaternion.Euler(0, 270, 0));
 					}
 
-
+					_nrOfStands3++; //Up the number of stands alive
 				}
-
-				_nrOfStands3++; //Up the number of stands alive
 			}
 
 		}

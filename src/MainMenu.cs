@@ -64,6 +64,7 @@ public class MainMenu : MonoBehaviour
             else if (Input.GetAxisRaw("Menu_Select") > 0.1f)
             {
                 PressButton(_loc);
+                _canPress = false;
             }
         }
         else

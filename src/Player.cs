@@ -274,7 +274,8 @@ public class Player : MonoBehaviour
                     {
                         // Each step compares progress before and after this frame's delta. The
                         // fill moves in eighths, one step per frame at most, and a fast frame that
-                        // skips past several marks only shows the first of them.
+                        // skips past several marks only shows the first of them. Completion is
+                        // checked on its own, so such a frame still awards the valuable.
                         float previousProgress = _timeOnShrine / _timeToTakeFromShrine;
                         float timeToCheck = (_timeOnShrine + Time.deltaTime) / _timeToTakeFromShrine;
 
@@ -308,7 +309,7 @@ public class Player : MonoBehaviour
                         {
                             _radialProgressImage.fillAmount = .875f;
                         }
-                        else if (previousProgress < 1 && timeToCheck >= 1)
+                        if (previousProgress < 1 && timeToCheck >= 1)
                         {
                             ValuableTypesEnum typeToAdd = _shrinePlayerIsOn.ValuableType;
                             _valuableCountArr[(int)typeToAdd]++;
