@@ -60,10 +60,7 @@ public class ControlsScreen : MonoBehaviour
                         // so the hovered key stays down.
                         if (_lastButton != null && _lastButton != selectedButtonBI)
                         {
-                            if (_lastButton.Type == ButtonIdentifier.ButtonType.BackButton)
-                                _lastButton.MoveOut(0.2f);
-                            else
-                                _lastButton.MoveUp(0.2f);
+                            RaiseLastButton();
                             _lastButton = null;
                         }
                         _lastButton = selectedButtonBI;
@@ -73,10 +70,7 @@ public class ControlsScreen : MonoBehaviour
                         selectedButtonBI.MoveDown(0.1f);
                         if (_lastButton != null && _lastButton != selectedButtonBI)
                         {
-                            if (_lastButton.Type == ButtonIdentifier.ButtonType.BackButton)
-                                _lastButton.MoveOut(0.2f);
-                            else
-                                _lastButton.MoveUp(0.2f);
+                            RaiseLastButton();
                             _lastButton = null;
                         }
                         _lastButton = selectedButtonBI;
@@ -93,10 +87,7 @@ public class ControlsScreen : MonoBehaviour
                         selectedButtonBI.MoveIn(0.1f);
                         if (_lastButton != null && _lastButton != selectedButtonBI)
                         {
-                            if (_lastButton.Type == ButtonIdentifier.ButtonType.BackButton)
-                                _lastButton.MoveOut(0.2f);
-                            else
-                                _lastButton.MoveUp(0.2f);
+                            RaiseLastButton();
                             _lastButton = null;
                         }
                         _lastButton = selectedButtonBI;
@@ -107,10 +98,7 @@ public class ControlsScreen : MonoBehaviour
                         selectedButtonBI.MoveDown(0.1f);
                         if (_lastButton != null && _lastButton != selectedButtonBI)
                         {
-                            if (_lastButton.Type == ButtonIdentifier.ButtonType.BackButton)
-                                _lastButton.MoveOut(0.2f);
-                            else
-                                _lastButton.MoveUp(0.2f);
+                            RaiseLastButton();
                             _lastButton = null;
                         }
                         _lastButton = selectedButtonBI;
@@ -243,10 +231,7 @@ public class ControlsScreen : MonoBehaviour
             if (_timeButtonHeld > _holdDuration)
             {
                
-                if (_lastButton.Type == ButtonIdentifier.ButtonType.BackButton)
-                    _lastButton.MoveOut(0.2f);
-                else
-                    _lastButton.MoveUp(0.2f);
+                RaiseLastButton();
                 _timeButtonHeld = 0;
                 _lastButton = null;
 
@@ -257,5 +242,20 @@ public class ControlsScreen : MonoBehaviour
         }
 
         
+    }
+
+    /// <summary>
+    /// Raises the last key the way it was pressed: a back button moves out, any other key moves up.
+    /// </summary>
+    private void RaiseLastButton()
+    {
+        if (_lastButton.Type == ButtonIdentifier.ButtonType.BackButton)
+        {
+            _lastButton.MoveOut(0.2f);
+        }
+        else
+        {
+            _lastButton.MoveUp(0.2f);
+        }
     }
 }
