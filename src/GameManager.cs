@@ -299,8 +299,8 @@ public class GameManager : MonoBehaviour
 
             #endregion
 
-            float _angleRotation = Mathf.Clamp(_time / _startTime, 0f, 1f);
-            _timePointer.transform.localEulerAngles = new Vector3(0, _angleRotation * -360, 0);
+            float angleRotation = Mathf.Clamp(_time / _startTime, 0f, 1f);
+            _timePointer.transform.localEulerAngles = new Vector3(0, angleRotation * -360, 0);
 
             #region Events
 
@@ -347,10 +347,10 @@ public class GameManager : MonoBehaviour
             #endregion
             #region Music and sfx mute/volume
 
-            int _checkAudio = PlayerPrefs.GetInt("VolumeMute");
+            int checkAudio = PlayerPrefs.GetInt("VolumeMute");
 
             // VolumeMute is a bit mask: bit 1 mutes the music and bit 2 mutes the sound effects.
-            if ((_checkAudio & 1) > 0)
+            if ((checkAudio & 1) > 0)
             {
                 _music.mute = true;
             }
@@ -359,7 +359,7 @@ public class GameManager : MonoBehaviour
                 _music.mute = false;
             }
 
-            if ((_checkAudio & 2) > 0)
+            if ((checkAudio & 2) > 0)
             {
                 _clock.mute = true;
                 _shrineAudio.mute = true;

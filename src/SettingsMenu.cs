@@ -171,10 +171,10 @@ public class SettingsMenu : MonoBehaviour {
                     MoveControls(false);
                 }
                 else if (_loc < 6) {
-                    int _volumeLoc = _loc - 4;
+                    int volumeLoc = _loc - 4;
                     // Each right press adds 0.05, clamped to 0..1, so 20 presses span the full
                     // range.
-                    _volumeSliders[_volumeLoc].value = Mathf.Clamp(_volumeSliders[_volumeLoc].value + 0.05f, 0f, 1f);
+                    _volumeSliders[volumeLoc].value = Mathf.Clamp(_volumeSliders[volumeLoc].value + 0.05f, 0f, 1f);
                 }
                 else {
                     SetColor(_loc < 4 ? _controlUnselectedColor : _loc <= 5 ? _sliderUnselectedColor : _buttonDisabled);
@@ -193,8 +193,8 @@ public class SettingsMenu : MonoBehaviour {
                     MoveControls(true);
                 }
                 else if (_loc < 6) {
-                    int _volumeLoc = _loc - 4;
-                    _volumeSliders[_volumeLoc].value = Mathf.Clamp(_volumeSliders[_volumeLoc].value - 0.05f, 0f, 1f);
+                    int volumeLoc = _loc - 4;
+                    _volumeSliders[volumeLoc].value = Mathf.Clamp(_volumeSliders[volumeLoc].value - 0.05f, 0f, 1f);
                 }
                 else {
                     SetColor(_loc < 4 ? _controlUnselectedColor : _loc <= 5 ? _sliderUnselectedColor : _buttonDisabled);
@@ -379,8 +379,8 @@ public class SettingsMenu : MonoBehaviour {
             }
         }
         else {
-            int _volumeLoc = _loc - 4;
-            _volumeSliderHandle[_volumeLoc].color = col;
+            int volumeLoc = _loc - 4;
+            _volumeSliderHandle[volumeLoc].color = col;
         }
     }
 

@@ -52,17 +52,17 @@ public class ValuableItemShrine : MonoBehaviour
 
             _timeSinceLastSpawn += Time.deltaTime;
             // Rounded to the nearest second: 30 - 12.6 elapsed gives 17.4, shown as 17.
-            int _timeLeft = (int)Mathf.Round(_timeBetweenSpawns - _timeSinceLastSpawn);
+            int timeLeft = (int)Mathf.Round(_timeBetweenSpawns - _timeSinceLastSpawn);
 
-            float _fillAmount = 
+            float fillAmount = 
                     Mathf.Clamp((_timeBetweenSpawns - _timeSinceLastSpawn) / _timeBetweenSpawns, 0, 1);
 
 
             // The full bar has an x scale of 2, so 12 of 30 seconds elapsed gives 0.6 * 2 = 1.2.
             _timerBar.transform.localScale = 
-                new Vector3(_fillAmount * 2, _timerBar.transform.localScale.y, _timerBar.transform.localScale.z);
+                new Vector3(fillAmount * 2, _timerBar.transform.localScale.y, _timerBar.transform.localScale.z);
 
-            _timerText.text = "Shrine Time Left : " + _timeLeft + "s";
+            _timerText.text = "Shrine Time Left : " + timeLeft + "s";
         }
     }
 
