@@ -48,15 +48,13 @@ public class CharacterCustomization : MonoBehaviour
 		//we can load the prefs saved previously on the customization screen if there are any
 		if(PlayerPrefs.HasKey( "player1animal"))
 		{
-			int [] _tempAnimal = new int[4];
-			_tempAnimal[0] = PlayerPrefs.GetInt("player1animal");
-			_tempAnimal[1] = PlayerPrefs.GetInt("player2animal");
-			_tempAnimal[2] = PlayerPrefs.GetInt("player3animal");
-			_tempAnimal[3] = PlayerPrefs.GetInt("player4animal");
+			_animals[0] = PlayerPrefs.GetInt("player1animal");
+			_animals[1] = PlayerPrefs.GetInt("player2animal");
+			_animals[2] = PlayerPrefs.GetInt("player3animal");
+			_animals[3] = PlayerPrefs.GetInt("player4animal");
 
 			for(int i = 0; i < 4; i++)
 			{
-				_animals[i] = _tempAnimal[i];
 				for(int j = 0; j <4; j++)
 				{
 					
@@ -237,7 +235,6 @@ public class CharacterCustomization : MonoBehaviour
 				{
 					_timers[canPressArrInd] = 0;
 					_canPress[canPressArrInd] = true;
-					_timers[canPressArrInd] = 0;
 				}
 			}
 

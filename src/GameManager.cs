@@ -295,8 +295,6 @@ public class GameManager : MonoBehaviour
                 }
             }
 
-            int roundTime = (int)Mathf.Round(_time);
-
             #endregion
 
             float angleRotation = Mathf.Clamp(_time / _startTime, 0f, 1f);

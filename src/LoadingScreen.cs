@@ -97,16 +97,15 @@ public class LoadingScreen : MonoBehaviour {
 	//https://stackoverflow.com/questions/23079326/getting-random-number-in-range-excluding-some-numbers
 	int RandomWithExclusion(int min, int max, List<int> exclusions)
 	{
-		// This is the same list, not a copy, so sorting reorders _selectedTips; tips are still
-		// distinct but shown in ascending index order.
-		List<int> exclusions2 = exclusions;
-		exclusions2.Sort();
+		// Sorting reorders the caller's list, _selectedTips, in place; tips are still distinct but
+		// shown in ascending index order.
+		exclusions.Sort();
 		// Draws from the count of free values, then shifts past each excluded value at or below
 		// it: with exclusions {1,3} and max 5, draw 0 to 2; 1 becomes 2, then 4.
 		int randomNumber = Random.Range(min, max - exclusions.Count);
 		for (int i = 0; i < exclusions.Count; i++)
 		{
-			if (randomNumber >= exclusions2.ElementAt(i))
+			if (randomNumber >= exclusions.ElementAt(i))
 			{
 				randomNumber++;
 			}
