@@ -9,7 +9,7 @@ public class CameraResolution : MonoBehaviour
 	void Start () 
 	{
 		float targetAspectRatio = 1.77777777778f;
-		float screenAspectRatio = (float)Screen.width / (float)Screen.height;
+		float screenAspectRatio = (float)Screen.width / Screen.height;
 		
 		float changeApsectRatio = screenAspectRatio / targetAspectRatio;
 		

@@ -73,7 +73,7 @@ public class RandomPickupSpawner : MonoBehaviour {
 
 			}
 			//Place the pickup there
-			GameObject newPickup = Instantiate (_PickupPrefab, randPos, Quaternion.identity) as GameObject;
+			GameObject newPickup = Instantiate (_PickupPrefab, randPos, Quaternion.identity);
 
 			//Give it an Item type
 			int itemTypeIndex = Random.Range (0, _itemTypesToSpawnArr.Length);

@@ -84,7 +84,7 @@ public class Shelf : MonoBehaviour {
 		//If we found a type set it up
 		if (foundSpawn) {
 			// Spawned 7 units above the shelf plus _spawnHeight.
-			_child = Instantiate (_pickupPrefab, transform.position + new Vector3(0f, 7f + _spawnHeight, 0f), Quaternion.identity) as GameObject;
+			_child = Instantiate (_pickupPrefab, transform.position + new Vector3(0f, 7f + _spawnHeight, 0f), Quaternion.identity);
 			_child.GetComponent<ItemType> ().PickupItemType = _itemTypesArr [i];
 
 			_trigger.enabled = true;

@@ -211,7 +211,7 @@ public class ThrownItem : MonoBehaviour {
 
 						// Each piece starts slightly along its own direction so the pieces do not
 						// begin at the same point.
-						GameObject newPiece = Instantiate (_prefabClone, transform.position + toSpawnDirections [i] * Time.deltaTime * 2, transform.rotation) as GameObject;
+						GameObject newPiece = Instantiate (_prefabClone, transform.position + toSpawnDirections [i] * Time.deltaTime * 2, transform.rotation);
 						newPiece.GetComponent<ThrownItem> ().Direction = toSpawnDirections [i];
 						newPiece.GetComponent<ThrownItem> ().OwnerPlayerNumber = _ownerPlayerNumber;
 						newPiece.GetComponent<ThrownItem> ().ThrownItemType = ItemTypesEnum.WatermelonChunk;
@@ -236,7 +236,7 @@ public class ThrownItem : MonoBehaviour {
 					// The pickup is placed half a unit back along the path, away from the wall it
 					// hit.
 					Vector3 dropPosition = new Vector3 (transform.position.x - _direction.x * 0.5f, _pickupHeight, transform.position.z - _direction.z * 0.5f);
-					GameObject newPickup = Instantiate (_pickupPrefab, dropPosition, Quaternion.identity) as GameObject;
+					GameObject newPickup = Instantiate (_pickupPrefab, dropPosition, Quaternion.identity);
 					newPickup.GetComponent<ItemType> ().PickupItemType = _itemType;
 				}
 
