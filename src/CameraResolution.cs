@@ -11,20 +11,20 @@ public class CameraResolution : MonoBehaviour
 		float targetAspectRatio = 1.77777777778f;
 		float screenAspectRatio = (float)Screen.width / Screen.height;
 		
-		float changeApsectRatio = screenAspectRatio / targetAspectRatio;
+		float changeAspectRatio = screenAspectRatio / targetAspectRatio;
 		
 		Camera thisCam = GetComponent<Camera> ();
 		
 		// A taller screen, for example 4:3 (ratio 0.75), gets a viewport 0.75 high, centred with y
 		// = 0.125.
-		if (changeApsectRatio < 1.0) 
+		if (changeAspectRatio < 1.0) 
 		{
 			Rect camRec = thisCam.rect;
 
 			camRec.width = 1f;
-			camRec.height = changeApsectRatio;
+			camRec.height = changeAspectRatio;
 			camRec.x = 0;
-			camRec.y = (1 - changeApsectRatio) /2;
+			camRec.y = (1 - changeAspectRatio) /2;
 
 			thisCam.rect = camRec;
 		}
@@ -32,13 +32,13 @@ public class CameraResolution : MonoBehaviour
 		{
 			// A wider screen, for example 21:9 (about 1.31), gets a viewport about 0.76 wide,
 			// centred horizontally.
-			float changeHeight = 1 / changeApsectRatio;
+			float changeWidth = 1 / changeAspectRatio;
 			
             Rect camRec = thisCam.rect;
 
-			camRec.width = changeHeight;
+			camRec.width = changeWidth;
 			camRec.height = 1f;
-			camRec.x = (1 - changeHeight) /2;
+			camRec.x = (1 - changeWidth) /2;
 			camRec.y = 0;
 			
 			thisCam.rect = camRec;

@@ -173,27 +173,27 @@ public class CharacterCustomization : MonoBehaviour
 		{
 			int canPressArrInd = i * 2;
 
-            float rTriggerInput = 0;
-            float lTriggerInput = 0;
+            float bumperInput = 0;
+            float triggerInput = 0;
 
             switch (_controls[i])
             {
                     //here the inputs are added for the controllers...
                 case Player.ControlScheme.Controller1:
-                    lTriggerInput = Input.GetAxisRaw("Controller1_Triggers");
-                    rTriggerInput = Input.GetAxisRaw("Controller1_Bumpers");
+                    triggerInput = Input.GetAxisRaw("Controller1_Triggers");
+                    bumperInput = Input.GetAxisRaw("Controller1_Bumpers");
                     break;
                 case Player.ControlScheme.Controller2:
-                    lTriggerInput = Input.GetAxisRaw("Controller2_Triggers");
-                    rTriggerInput = Input.GetAxisRaw("Controller2_Bumpers");
+                    triggerInput = Input.GetAxisRaw("Controller2_Triggers");
+                    bumperInput = Input.GetAxisRaw("Controller2_Bumpers");
                     break;
                 case Player.ControlScheme.Controller3:
-                    lTriggerInput = Input.GetAxisRaw("Controller3_Triggers");
-                    rTriggerInput = Input.GetAxisRaw("Controller3_Bumpers");
+                    triggerInput = Input.GetAxisRaw("Controller3_Triggers");
+                    bumperInput = Input.GetAxisRaw("Controller3_Bumpers");
                     break;
                 case Player.ControlScheme.Controller4:
-                    lTriggerInput = Input.GetAxisRaw("Controller4_Triggers");
-                    rTriggerInput = Input.GetAxisRaw("Controller4_Bumpers");
+                    triggerInput = Input.GetAxisRaw("Controller4_Triggers");
+                    bumperInput = Input.GetAxisRaw("Controller4_Bumpers");
                     break;
                     //otherwise key press == default
                 case Player.ControlScheme.Keyboard:
@@ -204,24 +204,24 @@ public class CharacterCustomization : MonoBehaviour
             }
 
 			//this allows for players to hold down buttons instead of single press, repeating after a fixed unscaled time (no dependancy on FPS)
-			if(Mathf.Abs(rTriggerInput) < Mathf.Epsilon)
+			if(Mathf.Abs(bumperInput) < Mathf.Epsilon)
 			{
 				_canPress [canPressArrInd] = true;
 			}
-			if(Mathf.Abs(lTriggerInput) < Mathf.Epsilon)
+			if(Mathf.Abs(triggerInput) < Mathf.Epsilon)
 			{
 				_canPress[canPressArrInd + 1] = true;
 			}
 			if(_canPress[canPressArrInd])
 			{
 				// The ±0.1 dead zone stops small stick drift from changing a choice.
-				if(rTriggerInput < -0.1f)
+				if(bumperInput < -0.1f)
 				{
 					ChangeHatL(i);//each time these methods are called we pass in the player number to let us know which player is calling
 					_canPress[canPressArrInd] = false;
 					_timers[canPressArrInd] = 0;
 				}
-				else if(rTriggerInput > 0.1f)
+				else if(bumperInput > 0.1f)
 				{
 					ChangeHatR(i);
 					_canPress[canPressArrInd] = false;
@@ -240,13 +240,13 @@ public class CharacterCustomization : MonoBehaviour
 
 			if(_canPress[canPressArrInd + 1])
 			{
-				if(lTriggerInput < -0.1f)
+				if(triggerInput < -0.1f)
 				{
 					ChangeAnimalL(i);
 					_canPress[canPressArrInd + 1] = false;
 					_timers[canPressArrInd + 1] = 0;
 				}
-				else if(lTriggerInput > 0.1f)
+				else if(triggerInput > 0.1f)
 				{
 					ChangeAnimalR(i);
 					_canPress[canPressArrInd + 1] = false;

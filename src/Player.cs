@@ -964,7 +964,7 @@ public class Player : MonoBehaviour
     /// Stuns the player, starts invulnerability, and scatters part of the inventory. It does
     /// nothing while invulnerable.
     /// </summary>
-    public void GetHit(ItemTypesEnum var = ItemTypesEnum.Default)
+    public void GetHit(ItemTypesEnum hitType = ItemTypesEnum.Default)
     {
         if (!_isInvulnerable)
         {
@@ -981,7 +981,7 @@ public class Player : MonoBehaviour
             // with its stun.
             float percentLostToPlayers = 0.35f * 2;
 
-            switch (var)
+            switch (hitType)
             {
                 case ItemTypesEnum.Default:
                     {

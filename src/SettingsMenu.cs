@@ -22,7 +22,7 @@ public class SettingsMenu : MonoBehaviour {
     bool _selected;
     [SerializeField] AudioSource _fxAudio;
 
-    readonly Color _buttonDisabled = Color.white;
+    readonly Color _buttonUnselectedColor = Color.white;
 
     [SerializeField] float _timeBetweenPresses = 0.3f;
     [SerializeField] ControlType[] _playerControls = new ControlType[] {
@@ -132,7 +132,7 @@ public class SettingsMenu : MonoBehaviour {
             if (vertical < -0.1f) {
                 // Each move first recolours the current item to its resting colour: 0-3 control
                 // rows, 4-5 sliders, 6 and up buttons.
-                SetColor(_loc < 4 ? _controlUnselectedColor : _loc <= 5 ? _sliderUnselectedColor : _buttonDisabled);
+                SetColor(_loc < 4 ? _controlUnselectedColor : _loc <= 5 ? _sliderUnselectedColor : _buttonUnselectedColor);
                 // _seleceted is never set true anywhere except in its own else branch, which is
                 // unreachable, so this branch always runs.
                 if (!_seleceted) {
@@ -151,7 +151,7 @@ public class SettingsMenu : MonoBehaviour {
                 _selected = true;
             }
             else if (vertical > 0.1f) {
-                SetColor(_loc < 4 ? _controlUnselectedColor : _loc <= 5 ? _sliderUnselectedColor : _buttonDisabled);
+                SetColor(_loc < 4 ? _controlUnselectedColor : _loc <= 5 ? _sliderUnselectedColor : _buttonUnselectedColor);
                 if (!_seleceted) {
                     if (_selected) {
                         _loc--;
@@ -177,7 +177,7 @@ public class SettingsMenu : MonoBehaviour {
                     _volumeSliders[volumeLoc].value = Mathf.Clamp(_volumeSliders[volumeLoc].value + 0.05f, 0f, 1f);
                 }
                 else {
-                    SetColor(_loc < 4 ? _controlUnselectedColor : _loc <= 5 ? _sliderUnselectedColor : _buttonDisabled);
+                    SetColor(_loc < 4 ? _controlUnselectedColor : _loc <= 5 ? _sliderUnselectedColor : _buttonUnselectedColor);
                     // On the bottom row, right moves toward the lower index, and left in the block
                     // below moves toward the higher.
                     if (_loc > _locMax - 1) {
@@ -197,7 +197,7 @@ public class SettingsMenu : MonoBehaviour {
                     _volumeSliders[volumeLoc].value = Mathf.Clamp(_volumeSliders[volumeLoc].value - 0.05f, 0f, 1f);
                 }
                 else {
-                    SetColor(_loc < 4 ? _controlUnselectedColor : _loc <= 5 ? _sliderUnselectedColor : _buttonDisabled);
+                    SetColor(_loc < 4 ? _controlUnselectedColor : _loc <= 5 ? _sliderUnselectedColor : _buttonUnselectedColor);
                     if (_loc < _locMax) {
                         _loc++;
                     }
@@ -385,7 +385,7 @@ public class SettingsMenu : MonoBehaviour {
     }
 
     public void MouseHoverOver(int buttonID) {
-        SetColor(_loc < 4 ? _controlUnselectedColor : _loc <= 5 ? _sliderUnselectedColor : _buttonDisabled);
+        SetColor(_loc < 4 ? _controlUnselectedColor : _loc <= 5 ? _sliderUnselectedColor : _buttonUnselectedColor);
         // In overlay mode, IDs above _locMax are shifted down one to account for the hidden
         // button.
         _loc = _closeToMain ? buttonID : buttonID > _locMax ? buttonID - 1 : buttonID;
@@ -394,7 +394,7 @@ public class SettingsMenu : MonoBehaviour {
     }
 
     public void MouseHoverExit() {
-        SetColor(_loc < 4 ? _controlUnselectedColor : _loc <= 5 ? _sliderUnselectedColor : _buttonDisabled);
+        SetColor(_loc < 4 ? _controlUnselectedColor : _loc <= 5 ? _sliderUnselectedColor : _buttonUnselectedColor);
         _selected = false;
     }
 
