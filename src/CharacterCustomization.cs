@@ -94,7 +94,7 @@ public class CharacterCustomization : MonoBehaviour
             {
                 for (int i = 0; i < 4; i++)
                 {
-                    _animalImages[(2) * 4 + i].SetActive(false);//if the controls were saved as disabled hide this player's animals
+                    _animalImages[2 * _animals.Length + i].SetActive(false);//if the controls were saved as disabled hide this player's animals
                     
                 }
                 _playerUI[0].SetActive(false);
@@ -104,7 +104,7 @@ public class CharacterCustomization : MonoBehaviour
             {
                 for (int i = 0; i < 4; i++)
                 {
-                    _animalImages[(3) * 4 + i].SetActive(false);
+                    _animalImages[3 * _animals.Length + i].SetActive(false);
                 }
                 _playerUI[1].SetActive(false);
                 _closedSigns[1].SetActive(true);

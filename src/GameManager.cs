@@ -402,7 +402,7 @@ public class GameManager : MonoBehaviour
 
     #endregion
 
-    #region Public Methodss
+    #region Public Methods
 
     public void ChangeLevel(int newLevel)
     {

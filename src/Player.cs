@@ -118,7 +118,7 @@ public class Player : MonoBehaviour
     // Debug variable
     public bool _isInverted;
 
-    // W3 Cool Item Stuff
+    // Cool Item Stuff
     // Trail stuff
     public bool _isHighSpeed;
 
