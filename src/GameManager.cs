@@ -55,7 +55,7 @@ public class GameManager : MonoBehaviour
     private int _eventCheck;
     private enum EventType { Sales, Drunk, EnergyDrink };
     private EventType _eventType;
-    private bool _eventBool;
+    private bool _isEventActive;
     private float _eventDurationTimer;
     [SerializeField]
     private float _eventDurationTime = 10;
@@ -83,7 +83,7 @@ public class GameManager : MonoBehaviour
     [SerializeField]
     private GameObject _confetti3;
 
-    private bool _eventTimerBool;
+    private bool _isEventTimerRunning;
     [SerializeField]
     private SettingsMenu _settingsMenu;
     private EventType _activeEvent;
@@ -302,7 +302,7 @@ public class GameManager : MonoBehaviour
 
             #region Events
 
-            if (_events || _eventBool)
+            if (_events || _isEventActive)
                 Event();
 
             // The warning signs start two seconds before an event is due. They are skipped near
@@ -570,7 +570,7 @@ public class GameManager : MonoBehaviour
     {
         _eventTimer += Time.deltaTime;
 
-        if (_eventTimerBool)
+        if (_isEventTimerRunning)
             _eventDurationTimer += Time.deltaTime;
 
         if (_eventTimer >= 1f)
@@ -581,7 +581,7 @@ public class GameManager : MonoBehaviour
             // length.
             if (_secSinceEvent >= _timeBetweenEvents && _time > _eventDurationTime)
             {
-                _eventBool = true;
+                _isEventActive = true;
                 // The integer overload of Random.Range excludes its upper bound, so this picks
                 // from the three event types.
                 _eventType = (EventType)Random.Range(0, 3);
@@ -638,8 +638,8 @@ public class GameManager : MonoBehaviour
             }
             _eventText.text = "";
             _eventDurationTimer = 0;
-            _eventBool = false;
-            _eventTimerBool = false;
+            _isEventActive = false;
+            _isEventTimerRunning = false;
             for (int i = 0; i < _playerArr.Length; i++)
             {
                 _playerArr[i].GetComponent<Player>()._isInverted = false;
@@ -647,7 +647,7 @@ public class GameManager : MonoBehaviour
                 _playerArr[i].transform.FindChild("Trail").GetComponent<TrailRenderer>().enabled = false;
             }
         }
-        if (_eventBool && _activeEvent == EventType.Drunk)
+        if (_isEventActive && _activeEvent == EventType.Drunk)
         {
             // The fisheye strength wobbles by ±0.05 around 0.15 with a period of about 4.2 seconds
             // (2π / 1.5).
@@ -659,7 +659,7 @@ public class GameManager : MonoBehaviour
 
     public void PickEvent()
     {
-        if (_eventBool)
+        if (_isEventActive)
         {
             switch (_eventType)
             {
@@ -722,7 +722,7 @@ public class GameManager : MonoBehaviour
             // The event type is recorded so that the end of the event undoes the same effects,
             // even though the next event type is rolled separately.
             _activeEvent = _eventType;
-            _eventTimerBool = true;
+            _isEventTimerRunning = true;
         }
     }
 

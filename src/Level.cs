@@ -48,35 +48,35 @@ public class Level : MonoBehaviour {
 			{
 				// Outside the forced minimum, 3 of the 5 values spawn a stand, a 60% chance per
 				// spawn.
-				int ran = Random.Range(0, 5);
+				int spawnRoll = Random.Range(0, 5);
 				// The first _minStands spawns always get a stand, provided the group has that many
 				// spawns.
 				if (_nrOfStands1 < _minStands)//Makes shure a minimum of _minStands stands are spawned
 				{
-					ran = 1;
+					spawnRoll = 1;
 				}
-				int ran2 = Random.Range(0, 4);
-				int ran3 = Random.Range(0, Stands.Length);
+				int rotationRoll = Random.Range(0, 4);
+				int standIndex = Random.Range(0, Stands.Length);
 
 				
-				if (ran == 0 || ran == 1 || ran == 2) //Determines if to spawn a stand
+				if (spawnRoll == 0 || spawnRoll == 1 || spawnRoll == 2) //Determines if to spawn a stand
 				{
 
-					if (ran2 == 0) //Spawns it with the right rotation
+					if (rotationRoll == 0) //Spawns it with the right rotation
 					{
-						Instantiate(Stands[ran3], StandSpawns1[i].transform.position, Quaternion.Euler(0, 0, 0));
+						Instantiate(Stands[standIndex], StandSpawns1[i].transform.position, Quaternion.Euler(0, 0, 0));
 					}
-					else if (ran2 == 1)
+					else if (rotationRoll == 1)
 					{
-						Instantiate(Stands[ran3], StandSpawns1[i].transform.position, Quaternion.Euler(0, 90, 0));
+						Instantiate(Stands[standIndex], StandSpawns1[i].transform.position, Quaternion.Euler(0, 90, 0));
 					}
-					else if (ran2 == 2)
+					else if (rotationRoll == 2)
 					{
-						Instantiate(Stands[ran3], StandSpawns1[i].transform.position, Quaternion.Euler(0, 180, 0));
+						Instantiate(Stands[standIndex], StandSpawns1[i].transform.position, Quaternion.Euler(0, 180, 0));
 					}
 					else
 					{
-						Instantiate(Stands[ran3], StandSpawns1[i].transform.position, Quaternion.Euler(0, 270, 0));
+						Instantiate(Stands[standIndex], StandSpawns1[i].transform.position, Quaternion.Euler(0, 270, 0));
 					}
 
 					_nrOfStands1++; //Up the number of stands alive
@@ -89,33 +89,33 @@ public class Level : MonoBehaviour {
 		{
 			if (_nrOfStands2 < _maxStands) //Limits the number of stands to _maxStands
 			{
-				int ran = Random.Range(0, 5);
+				int spawnRoll = Random.Range(0, 5);
 				if (_nrOfStands2 < _minStands) //Makes shure a minimum of _minStands stands are spawned
 				{
-					ran = 1;
+					spawnRoll = 1;
 				}
-				int ran2 = Random.Range(0, 4);
-				int ran3 = Random.Range(0, Stands.Length);
+				int rotationRoll = Random.Range(0, 4);
+				int standIndex = Random.Range(0, Stands.Length);
 
 				
-				if (ran == 0 || ran == 1 || ran == 2) //Determines if to spawn a stand
+				if (spawnRoll == 0 || spawnRoll == 1 || spawnRoll == 2) //Determines if to spawn a stand
 				{
 
-					if (ran2 == 0) //Spawns it with the right rotation
+					if (rotationRoll == 0) //Spawns it with the right rotation
 					{
-						Instantiate(Stands[ran3], StandSpawns2[i].transform.position, Quaternion.Euler(0, 0, 0));
+						Instantiate(Stands[standIndex], StandSpawns2[i].transform.position, Quaternion.Euler(0, 0, 0));
 					}
-					else if (ran2 == 1)
+					else if (rotationRoll == 1)
 					{
-						Instantiate(Stands[ran3], StandSpawns2[i].transform.position, Quaternion.Euler(0, 90, 0));
+						Instantiate(Stands[standIndex], StandSpawns2[i].transform.position, Quaternion.Euler(0, 90, 0));
 					}
-					else if (ran2 == 2)
+					else if (rotationRoll == 2)
 					{
-						Instantiate(Stands[ran3], StandSpawns2[i].transform.position, Quaternion.Euler(0, 180, 0));
+						Instantiate(Stands[standIndex], StandSpawns2[i].transform.position, Quaternion.Euler(0, 180, 0));
 					}
 					else
 					{
-						Instantiate(Stands[ran3], StandSpawns2[i].transform.position, Quaternion.Euler(0, 270, 0));
+						Instantiate(Stands[standIndex], StandSpawns2[i].transform.position, Quaternion.Euler(0, 270, 0));
 					}
 
 					_nrOfStands2++; //Up the number of stands alive
@@ -127,33 +127,33 @@ public class Level : MonoBehaviour {
 		{
 			if (_nrOfStands3 < _maxStands) //Limits the number of stands to _maxStands
 			{
-				int ran = Random.Range(0, 5);
+				int spawnRoll = Random.Range(0, 5);
 				if (_nrOfStands3 < _minStands) //Makes shure a minimum of _minStands stands are spawned
 				{
-					ran = 1;
+					spawnRoll = 1;
 				}
-				int ran2 = Random.Range(0, 4);
-				int ran3 = Random.Range(0, Stands.Length);
+				int rotationRoll = Random.Range(0, 4);
+				int standIndex = Random.Range(0, Stands.Length);
 
 
-				if (ran == 0 || ran == 1 || ran == 2) //Determines if to spawn a stand
+				if (spawnRoll == 0 || spawnRoll == 1 || spawnRoll == 2) //Determines if to spawn a stand
 				{
 
-					if (ran2 == 0) //Spawns it with the right rotation
+					if (rotationRoll == 0) //Spawns it with the right rotation
 					{
-						Instantiate(Stands[ran3], StandSpawns3[i].transform.position, Quaternion.Euler(0, 0, 0));
+						Instantiate(Stands[standIndex], StandSpawns3[i].transform.position, Quaternion.Euler(0, 0, 0));
 					}
-					else if (ran2 == 1)
+					else if (rotationRoll == 1)
 					{
-						Instantiate(Stands[ran3], StandSpawns3[i].transform.position, Quaternion.Euler(0, 90, 0));
+						Instantiate(Stands[standIndex], StandSpawns3[i].transform.position, Quaternion.Euler(0, 90, 0));
 					}
-					else if (ran2 == 2)
+					else if (rotationRoll == 2)
 					{
-						Instantiate(Stands[ran3], StandSpawns3[i].transform.position, Quaternion.Euler(0, 180, 0));
+						Instantiate(Stands[standIndex], StandSpawns3[i].transform.position, Quaternion.Euler(0, 180, 0));
 					}
 					else
 					{
-						Instantiate(Stands[ran3], StandSpawns3[i].transform.position, Quaternion.Euler(0, 270, 0));
+						Instantiate(Stands[standIndex], StandSpawns3[i].transform.position, Quaternion.Euler(0, 270, 0));
 					}
 
 					_nrOfStands3++; //Up the number of stands alive
@@ -166,30 +166,30 @@ public class Level : MonoBehaviour {
 		for (int i = 0; i < StraightStandSpawns.Length; i++)
 		{
 			// Range(0, 3) only yields 0 to 2, so every straight spawn always gets a stand.
-			int ran = Random.Range(0, 3);
-			int ran2 = Random.Range(0, 4);
-			int ran3 = Random.Range(0, Stands.Length);
+			int spawnRoll = Random.Range(0, 3);
+			int rotationRoll = Random.Range(0, 4);
+			int standIndex = Random.Range(0, Stands.Length);
 
-			if (ran == 0 || ran == 1 || ran == 2) //Determines if to spawn a stand
+			if (spawnRoll == 0 || spawnRoll == 1 || spawnRoll == 2) //Determines if to spawn a stand
 			{
 
-				if (ran2 == 0) //Spawns it with the right rotation
+				if (rotationRoll == 0) //Spawns it with the right rotation
 				{
 					// Straight spawns use 45 degree offsets instead of the right angles used by
 					// the other groups.
-					Instantiate(Stands[ran3], StraightStandSpawns[i].transform.position, Quaternion.Euler(0, 45, 0));
+					Instantiate(Stands[standIndex], StraightStandSpawns[i].transform.position, Quaternion.Euler(0, 45, 0));
 				}
-				else if (ran2 == 1)
+				else if (rotationRoll == 1)
 				{
-					Instantiate(Stands[ran3], StraightStandSpawns[i].transform.position, Quaternion.Euler(0, 135, 0));
+					Instantiate(Stands[standIndex], StraightStandSpawns[i].transform.position, Quaternion.Euler(0, 135, 0));
 				}
-				else if (ran2 == 2)
+				else if (rotationRoll == 2)
 				{
-					Instantiate(Stands[ran3], StraightStandSpawns[i].transform.position, Quaternion.Euler(0, 225, 0));
+					Instantiate(Stands[standIndex], StraightStandSpawns[i].transform.position, Quaternion.Euler(0, 225, 0));
 				}
 				else
 				{
-					Instantiate(Stands[ran3], StraightStandSpawns[i].transform.position, Quaternion.Euler(0, 315, 0));
+					Instantiate(Stands[standIndex], StraightStandSpawns[i].transform.position, Quaternion.Euler(0, 315, 0));
 				}
 
 

@@ -131,7 +131,7 @@ public class Player : MonoBehaviour
 
     private float _dashTimer;
 
-    private bool _dashBool;
+    private bool _isDashing;
     
 
     // charge Cool down
@@ -140,7 +140,7 @@ public class Player : MonoBehaviour
 
     private float _coolDownTimer;
 
-    private bool _coolDownBool;
+    private bool _isCoolingDown;
     
 
     private int _direction = 1;
@@ -344,10 +344,10 @@ public class Player : MonoBehaviour
                             {
                                 // A dash starts both the dash and its cooldown together, and the
                                 // cooldown is what keeps another dash from starting.
-                                if (Input.GetButton("Keyboard_Charge") && !_coolDownBool)
+                                if (Input.GetButton("Keyboard_Charge") && !_isCoolingDown)
                                 {
-                                    _dashBool = true;
-                                    _coolDownBool = true;
+                                    _isDashing = true;
+                                    _isCoolingDown = true;
                                     _arrowImage.color = Color.white;
                                 }
                                 // Item throwing stuff
@@ -368,10 +368,10 @@ public class Player : MonoBehaviour
                             // Charging
                             if (!_isInvulnerable)
                             {
-                                if ((Input.GetButton("Controller1_Charge") || Input.GetAxis("Controller1_ChargeTrigger") > 0.5) && !_coolDownBool)
+                                if ((Input.GetButton("Controller1_Charge") || Input.GetAxis("Controller1_ChargeTrigger") > 0.5) && !_isCoolingDown)
                                 {
-                                    _dashBool = true;
-                                    _coolDownBool = true;
+                                    _isDashing = true;
+                                    _isCoolingDown = true;
                                     _arrowImage.color = Color.white;
                                 }
                                 // Item throwing stuff
@@ -397,10 +397,10 @@ public class Player : MonoBehaviour
                             // Charging
                             if (!_isInvulnerable)
                             {
-                                if ((Input.GetButton("Controller2_Charge") || Input.GetAxis("Controller2_ChargeTrigger") > 0.5) && !_coolDownBool)
+                                if ((Input.GetButton("Controller2_Charge") || Input.GetAxis("Controller2_ChargeTrigger") > 0.5) && !_isCoolingDown)
                                 {
-                                    _dashBool = true;
-                                    _coolDownBool = true;
+                                    _isDashing = true;
+                                    _isCoolingDown = true;
                                     _arrowImage.color = Color.white;
                                 }
                                 // Item throwing stuff
@@ -425,10 +425,10 @@ public class Player : MonoBehaviour
                             // Charging
                             if (!_isInvulnerable)
                             {
-                                if ((Input.GetButton("Controller3_Charge") || Input.GetAxis("Controller3_ChargeTrigger") > 0.5) && !_coolDownBool)
+                                if ((Input.GetButton("Controller3_Charge") || Input.GetAxis("Controller3_ChargeTrigger") > 0.5) && !_isCoolingDown)
                                 {
-                                    _dashBool = true;
-                                    _coolDownBool = true;
+                                    _isDashing = true;
+                                    _isCoolingDown = true;
                                     _arrowImage.color = Color.white;
                                 }
                                 // Item throwing stuff
@@ -453,10 +453,10 @@ public class Player : MonoBehaviour
                             // Charging
                             if (!_isInvulnerable)
                             {
-                                if ((Input.GetButton("Controller4_Charge") || Input.GetAxis("Controller4_ChargeTrigger") > 0.5) && !_coolDownBool)
+                                if ((Input.GetButton("Controller4_Charge") || Input.GetAxis("Controller4_ChargeTrigger") > 0.5) && !_isCoolingDown)
                                 {
-                                    _dashBool = true;
-                                    _coolDownBool = true;
+                                    _isDashing = true;
+                                    _isCoolingDown = true;
                                     _arrowImage.color = Color.white;
                                 }
                                 // Item throwing stuff
@@ -495,7 +495,7 @@ public class Player : MonoBehaviour
                     }
 
 
-                    if (_dashBool == true)
+                    if (_isDashing == true)
                     {
                         // A dash drives the player along the current facing, not the stick, at
                         // _speed, which the dash block sets to _dashSpeed.
@@ -578,7 +578,7 @@ public class Player : MonoBehaviour
 
             //charging
 
-            if (_dashBool)
+            if (_isDashing)
             {
                 _dashTimer += Time.deltaTime;
                 // _speed is only changed back to _movementSpeed when the dash time runs out.
@@ -586,7 +586,7 @@ public class Player : MonoBehaviour
 
                 if (_dashTimer >= _dashTime)
                 {
-                    _dashBool = false;
+                    _isDashing = false;
                     _dashTimer = 0;
                     _speed = _movementSpeed;
                 }
@@ -594,12 +594,12 @@ public class Player : MonoBehaviour
             }
 
 
-            if (_coolDownBool)
+            if (_isCoolingDown)
             {
                 _coolDownTimer += Time.deltaTime;
                 if (_coolDownTimer >= _coolDownTime)
                 {
-                    _coolDownBool = false;
+                    _isCoolingDown = false;
                     _coolDownTimer = 0;
                 }
             }
@@ -1169,7 +1169,7 @@ public class Player : MonoBehaviour
         {
             // Contact only hurts this player while the other is mid-dash, and GetHit ignores it
             // during invulnerability.
-            if (other.GetComponent<Player>()._dashBool)
+            if (other.GetComponent<Player>()._isDashing)
             {
                 GetHit();
             }

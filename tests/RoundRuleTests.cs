@@ -123,7 +123,7 @@ public class GameManagerRuleTests
         var gameManager = Start(("Events", 1));
         var eventType = gameManager.GetType().GetField("_eventType", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
         eventType.SetValue(gameManager, Enum.ToObject(eventType.FieldType, type));
-        Drive.SetField(gameManager, "_eventBool", true);
+        Drive.SetField(gameManager, "_isEventActive", true);
         gameManager.PickEvent();
         var camera = GameObject.Find("Main Camera");
         var trail = P(1).transform.FindChild("Trail").GetComponent<TrailRenderer>();
@@ -159,7 +159,7 @@ public class GameManagerRuleTests
     public void AnEventRunningWhileEventsAreOffRunsOutAndNoNewOneStarts()
     {
         var gameManager = Start(("Events", 0));
-        Drive.SetField(gameManager, "_eventBool", true);
+        Drive.SetField(gameManager, "_isEventActive", true);
         gameManager.PickEvent();
         Engine.Run(9.9f);
         Assert.NotNull(GameObject.Find("Event Popup"));
