@@ -90,13 +90,7 @@ public static class Host
     public static bool Click(string name)
     {
         var target = GameObject.Find(name);
-        if (target == null) return false;
-        var button = target.GetComponent<Button>();
-        var toggle = target.GetComponent<Toggle>();
-        if (button != null && button.enabled) button.onClick.Invoke();
-        else if (toggle != null && toggle.enabled) toggle.isOn = !toggle.isOn;
-        else return false;
-        return true;
+        return target != null && EventSystem.Press(target);
     }
 
     /// <summary>Each active UI element, a line each, then each pref.</summary>

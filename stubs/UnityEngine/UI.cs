@@ -105,10 +105,18 @@ namespace UnityEngine.EventSystems
         {
             GameObject selected = currentSelectedGameObject;
             if (!Input.GetButtonDown("Menu_Select") || selected == null || !selected.activeInHierarchy) return;
-            var button = selected.GetComponent<Button>();
-            var toggle = selected.GetComponent<Toggle>();
+            Press(selected);
+        }
+
+        /// <summary>Host side too: presses the object as a click does, running an enabled Button's onClick or flipping an enabled Toggle; false when it has neither.</summary>
+        public static bool Press(GameObject target)
+        {
+            var button = target.GetComponent<Button>();
+            var toggle = target.GetComponent<Toggle>();
             if (button != null && button.enabled) button.onClick.Invoke();
             else if (toggle != null && toggle.enabled) toggle.isOn = !toggle.isOn;
+            else return false;
+            return true;
         }
     }
 
